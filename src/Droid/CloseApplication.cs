@@ -1,0 +1,31 @@
+using Android.App;
+using Android.Content;
+using Android.Runtime;
+using Android.OS;
+using Android.Views;
+using Android.Widget;
+using Xamarin.Forms;
+using Plugin.CurrentActivity;
+using caldevik.Droid;
+
+namespace caldevik.Droid
+{
+    public class CloseApplication : ICloseApplication
+    {
+        /// <summary>
+		/// Ends the application process
+		/// </summary>
+		public void closeApplication()
+        {
+            // Kills the process directly, skipping activity lifecycle callbacks.
+            Android.OS.Process.KillProcess(Android.OS.Process.MyPid());
+        }
+
+        /// <summary>
+		/// Check Notfication
+		/// </summary>
+		public void checkNotificationStatus()
+        {
+		}
+    }
+}

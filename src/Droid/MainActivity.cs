@@ -1,0 +1,176 @@
+using System;
+
+using Android.App;
+using Android.Content;
+using Android.Content.PM;
+using Android.Gms.Common;
+using Android.OS;
+using Android.Support.V7.App;
+using Android.Views;
+using Android.Widget;
+using Android.Content.Res;
+using Plugin.Messaging.Droid;
+using Plugin.Messaging;
+using Plugin.Toasts;
+using FFImageLoading.Forms.Droid;
+using Xamarin.Forms;
+using Firebase.Iid;
+using System.Linq;
+using System.Threading.Tasks;
+using Android.Util;
+using static Xamarin.Forms.Xaml.Extensions;
+using SA = caldevik.Droid.MyFirebaseMessagingService;
+using Firebase;
+using Firebase.Messaging;
+
+namespace caldevik.Droid
+{
+    [Activity(Label = "DojoApp ", Icon = "@drawable/icon", Theme = "@style/MainTheme", MainLauncher = false, ConfigurationChanges = ConfigChanges.ScreenSize | ConfigChanges.Orientation)]
+    public class MainActivity : global::Xamarin.Forms.Platform.Android.FormsAppCompatActivity
+    {
+        protected override void OnCreate(Bundle bundle)
+        {
+            // The layout resources must be set before base.OnCreate, which uses them.
+            TabLayoutResource = Resource.Layout.Tabbar;
+            ToolbarResource = Resource.Layout.Toolbar;
+            base.OnCreate(bundle);
+            // Forms must be initialised before the renderers and DependencyService registrations
+            // below, and before LoadApplication.
+            Xamarin.Forms.Forms.Init(this, bundle);
+            Xamarin.FormsMaps.Init(this, bundle);
+            ImageCircle.Forms.Plugin.Droid.ImageCircleRenderer.Init();
+            CachedImageRenderer.Init();
+            DependencyService.Register<CloseApplication>();
+            DependencyService.Register<AndroidForceKeyboardDismissalService>();
+            DependencyService.Register<ToastNotification>();
+            ToastNotification.Init(this);
+
+            // Extras are only logged; values that are not strings come back null from GetString.
+            if (Intent.Extras != null)
+            {
+                foreach (var key in Intent.Extras.KeySet())
+                {
+                    var value = Intent.Extras.GetString(key);
+                    System.Diagnostics.Debug.WriteLine("Key: {0} Value: {1}", key, value);
+                }
+            }
+
+            // The result is ignored, so the app loads even without Play Services, just without a
+            // device token.
+            IsPlayServicesAvailable();
+            LoadApplication(new App());
+        }
+        public bool IsPlayServicesAvailable()
+        {
+            try
+            {
+                // Any code other than Success returns false; user-resolvable errors are detected
+                // but not acted on.
+                int resultCode = GoogleApiAvailability.Instance.IsGooglePlayServicesAvailable(this);
+                if (resultCode != ConnectionResult.Success)
+                {
+                    if (GoogleApiAvailability.Instance.IsUserResolvableError(resultCode))
+                    {   
+
+                    }
+                    return false;
+                }
+                else
+                {
+                    
+
+                    FirebaseApp.InitializeApp(this);
+                     // GetToken blocks, so it runs off the UI thread; Global.DeviceToken stays
+                     // unset until it completes and may be read empty before then.
+                     Task.Factory.StartNew(() =>
+                     {
+                         var Settoken = FirebaseInstanceId.Instance.GetToken(Global.FirebaseId, "FCM");
+                         Global.DeviceToken = Settoken;
+                     });
+
+                    return true;
+                }
+            }
+            catch (Exception e)
+            {
+                return false;
+            }
+        }
+    }
+
+    [Service]
+    [IntentFilter(new[] { "com.google.firebase.INSTANCE_ID_EVENT" })]
+    public class MyFirebaseIIDService : FirebaseInstanceIdService
+    {
+        const string TAG = "MyFirebaseIIDService";
+        public override void OnTokenRefresh()
+        {
+            // Overwrites the token that OnCreate fetched, so the latest refresh wins.
+            var refreshedToken = FirebaseInstanceId.Instance.Token;
+            Global.DeviceToken = refreshedToken;
+            Log.Debug(TAG, "Refreshed token received");
+            SendRegistrationToServer(refreshedToken);
+        }
+        void SendRegistrationToServer(string token)
+        {
+            Global.DeviceToken = token;
+        }
+    }
+
+    [Service]
+    [IntentFilter(new[] { "com.google.firebase.MESSAGING_EVENT" })]
+    class MyFirebaseMessagingService : FirebaseMessagingService
+    {
+        const string TAG = "MyFirebaseMsgService";
+        // Every data message becomes a system notification, even while the app is in the
+        // foreground.
+        public override void OnMessageReceived(RemoteMessage message)
+        {
+                SendNotification(message);
+
+        }
+        void SendNotification(RemoteMessage message)
+        {
+            try
+            {
+                var intent = new Intent(this, typeof(MainActivity));
+                // ClearTop brings an existing MainActivity forward instead of stacking a new copy.
+                intent.AddFlags(ActivityFlags.ClearTop);
+                // Request code 0 with OneShot, so every notification shares this pending intent
+                // slot and it fires only once.
+                var pendingIntent = PendingIntent.GetActivity(this, 0, intent, PendingIntentFlags.OneShot);
+                // First() throws if "title" or "message" is absent; the catch then drops the
+                // notification without showing it.
+                string title = (from kvp in message.Data where kvp.Key == "title" select kvp.Value).ToList().First();
+                string messageBody = "";
+
+                string messageAll = (from kvp in message.Data where kvp.Key == "message" select kvp.Value).First().ToString();
+                Newtonsoft.Json.Linq.JObject data = Newtonsoft.Json.Linq.JObject.Parse(messageAll);
+                var notificationText = data.SelectToken("notificationText");
+
+                messageBody = notificationText.ToString();
+
+                DateTime notificationDate = DateTime.Now;
+                // If parsing fails, TryParse sets the date to DateTime.MinValue, not Now.
+                DateTime.TryParse(data.SelectToken("notificationDate").ToString(), out notificationDate);
+
+                var notificationBuilder = new Notification.Builder(this)
+                    .SetSmallIcon(Resource.Drawable.icon_small)
+                     .SetContentTitle(title)
+                     .SetContentText(messageBody)
+                     .SetAutoCancel(true)
+                     .SetContentIntent(pendingIntent);
+
+
+                var notificationManager = NotificationManager.FromContext(this);
+                // The id is a sum of date parts, so different times can share an id. For example,
+                // 3 Jan 10:05 gives 3+3+10+5 = 21, the same as 5 Jan 8:05 gives 5+5+8+3 = 21, and
+                // the later notification replaces the earlier.
+                notificationManager.Notify(notificationDate.Month + notificationDate.Day + notificationDate.Hour + notificationDate.Minute, notificationBuilder.Build());
+            }
+            catch (Exception ex)
+            {
+            }
+        }
+    }
+}

@@ -1,0 +1,60 @@
+using System;
+using System.Linq;
+namespace caldevik.Presentation
+{
+	[Xamarin.Forms.Xaml.XamlCompilation(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
+	public partial class BirthdayPartyPage : Xamarin.Forms.ContentPage
+	{
+		public BirthdayPartyPage()
+		{
+			InitializeComponent();
+			this.btnBack.Clicked += this.BtnBack_ClickedAsync;
+			this.webViewBirthday.Navigated += this.WebViewBirthday_Navigated;
+			// The list view serves only as a pull-to-refresh spinner over the web view, so it must
+			// not take touches.
+			this.listViewLoading.IsEnabled = false;
+			this.LoadBirthdayPageAsync();
+
+		}
+
+		private void WebViewBirthday_Navigated(object sender, Xamarin.Forms.WebNavigatedEventArgs e)
+		{
+			this.listViewLoading.IsVisible = false;
+			this.listViewLoading.IsRefreshing = false;
+		}
+
+		private async void BtnBack_ClickedAsync(object sender, EventArgs e)
+		{
+			this.btnBack.IsEnabled = false;
+			Global.IsOnWelcome = true;
+			// The button stays disabled until the pop finishes, so repeated taps cannot pop twice.
+			await this.Navigation.PopModalAsync(true);
+			this.btnBack.IsEnabled = true;
+		}
+
+		private async void LoadBirthdayPageAsync()
+		{
+			try
+			{
+				this.listViewLoading.IsVisible = true;
+				this.listViewLoading.IsRefreshing = true;
+				Xamarin.Forms.HtmlWebViewSource source = new Xamarin.Forms.HtmlWebViewSource();
+				caldevik.DataAccess.BirthdayPartyDataAccess bd = new caldevik.DataAccess.BirthdayPartyDataAccess();
+				RestSharp.IRestResponse response = await bd.GetBirthdayPartyDetailsAsync();
+				// Expects a JSON object whose "data" member holds at least one entry; only the
+				// first entry's "Description" is shown as HTML.
+				Newtonsoft.Json.Linq.JObject o = Newtonsoft.Json.Linq.JObject.Parse(response.Content);
+				var test = o.SelectToken("data").Children().ToList();
+				if (test.Count > 0)
+				{
+					source.Html = test[0].Value<string>("Description");
+					this.webViewBirthday.Source = source;
+
+				}
+			}
+			catch (Exception)
+			{
+			}
+		}
+	}
+}

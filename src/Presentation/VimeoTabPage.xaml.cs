@@ -1,0 +1,74 @@
+using System;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using caldevik.Droid.Class;
+
+namespace caldevik.Presentation
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class VimeoTabPage : ContentPage
+    {
+        public VimeoTabPage()
+        {
+            InitializeComponent();
+
+            // The list view is only a spinner over the web view: disabled so it takes no touches,
+            // and refreshing from the start so the indicator shows before the first page load.
+            listViewDownloading.IsEnabled = false;
+            listViewDownloading.IsVisible = true;
+            listViewDownloading.IsRefreshing = true;
+
+            myWebView.Source = Global.VimeoChannelURL;
+            myWebView.Navigating += MyWebView_Navigating;
+            myWebView.Navigated += MyWebView_Navigated;
+            btnBack.Clicked += BtnBack_ClickedAsync;
+        }
+
+        void BtnVimeoHome_Clicked(object sender, EventArgs e)
+        {
+            // Case-insensitive check; reloads the channel only when the current source no longer
+            // contains the channel id.
+            if (myWebView.Source.ToString().ToLower().Contains(Global.VimeoChannelId.ToLower()) == false)
+            {
+                myWebView.Source = Global.VimeoChannelURL;
+            }
+        }
+
+        void MyWebView_Navigating(object sender, WebNavigatingEventArgs e)
+        {
+            try
+            {
+                // Every navigation, including links inside the channel, shows the indicator again;
+                // Navigated hides it.
+                listViewDownloading.IsVisible = true;
+                listViewDownloading.IsRefreshing = true;
+            }
+            catch (Exception)
+            {
+
+            }
+        }
+
+        void MyWebView_Navigated(object sender, WebNavigatedEventArgs e)
+        {
+            try
+            {
+                listViewDownloading.IsVisible = false;
+                listViewDownloading.IsRefreshing = false;
+            }
+            catch (Exception)
+            {
+
+            }
+        }
+
+        async void BtnBack_ClickedAsync(object sender, EventArgs e)
+        {
+            // Disabled while the pop runs so a second tap cannot pop another modal page.
+            btnBack.IsEnabled = false;
+            Global.IsOnWelcome = true;
+            await Navigation.PopModalAsync(true);
+            btnBack.IsEnabled = true;
+        }
+    }
+}
