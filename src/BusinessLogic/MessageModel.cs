@@ -45,6 +45,7 @@ namespace caldevik.BusinessLogic
                 MessageTitle = token.Value<string>("Title");
                 MessageText = token.Value<string>("Message1");
                 MessageDate = token.Value<DateTime>("NotificationDate");
+                MessageDisplayDate = MessageDate.ToShortDateString();
                 Status = token.Value<bool>("status");
                 
             }

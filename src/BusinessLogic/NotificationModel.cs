@@ -48,6 +48,7 @@ namespace caldevik.BusinessLogic
                 NotificationTitle = token.Value<string>("NotificationTitle");
                 NotificationText = token.Value<string>("NotificationText");
                 NotificationDate = token.Value<DateTime>("NotificationDate");
+                NotificationDisplayDate = NotificationDate.ToShortDateString();
                 Status = token.Value<bool>("status");
                 EventId = token.Value<int>("EventId");
                 EventName = token.Value<string>("EventName");

@@ -3,16 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Xamarin.Auth;
-using LinqToTwitter;
 using Plugin.Share;
 using Plugin.Share.Abstractions;
 using Newtonsoft.Json.Linq;
 using caldevik.DataAccess;
 using caldevik.BusinessLogic;
-using TabControl;
-using caldevik.Controls;
-using caldevik.Themes;
 using RestSharp;
 
 namespace caldevik.Presentation

@@ -6,7 +6,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using caldevik.BusinessLogic;
 using caldevik.DataAccess;
-using Xamarin.Auth;
 using Newtonsoft.Json.Linq;
 using Plugin.Share;
 using Plugin.Share.Abstractions;

@@ -8,7 +8,6 @@ using System.Linq;
 using Newtonsoft.Json.Linq;
 using caldevik.DataAccess;
 using caldevik.BusinessLogic;
-using Helpers;
 
 namespace caldevik.Presentation
 {

@@ -36,7 +36,7 @@ namespace caldevik.Presentation {
 			} else if (Device.RuntimePlatform == Device.iOS) {
 				btnStart.Margin = new Thickness(0,-10,0,0);
 			}
-			this.carouselViewWelcome.PositionSelected += CarouselViewWelcome_PositionSelected;
+			this.carouselViewWelcome.PositionChanged += CarouselViewWelcome_PositionSelected;
 			this.btnIndicator1.BackgroundColor = Color.Red;
 			GetWelcomeMessages();
 			LoadDynamicButtons();
@@ -177,11 +177,11 @@ namespace caldevik.Presentation {
 		/// Clears all three indicators, then highlights the one matching the new position. A
 		/// position outside 0–2 leaves none highlighted.
 		/// </summary>
-		void CarouselViewWelcome_PositionSelected(object sender, SelectedPositionChangedEventArgs e)
+		void CarouselViewWelcome_PositionSelected(object sender, PositionChangedEventArgs e)
 		{
 			try
 			{
-				int.TryParse(e.SelectedPosition.ToString(), out SelectedIndex);
+				int.TryParse(e.CurrentPosition.ToString(), out SelectedIndex);
 				this.btnIndicator1.BackgroundColor = Color.Transparent;
 				this.btnIndicator2.BackgroundColor = Color.Transparent;
 				this.btnIndicator3.BackgroundColor = Color.Transparent;
