@@ -1,9 +1,7 @@
 using Android.App;
 using Android.Content;
-using Android.Runtime;
 using Android.OS;
 using Android.Views;
-using Android.Widget;
 using Xamarin.Forms;
 using Plugin.CurrentActivity;
 using caldevik.Droid;

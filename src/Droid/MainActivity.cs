@@ -5,11 +5,7 @@ using Android.Content;
 using Android.Content.PM;
 using Android.Gms.Common;
 using Android.OS;
-using Android.Support.V7.App;
 using Android.Views;
-using Android.Widget;
-using Android.Content.Res;
-using Plugin.Messaging.Droid;
 using Plugin.Messaging;
 using Plugin.Toasts;
 using FFImageLoading.Forms.Droid;
@@ -25,7 +21,7 @@ using Firebase.Messaging;
 
 namespace caldevik.Droid
 {
-    [Activity(Label = "DojoApp ", Icon = "@drawable/icon", Theme = "@style/MainTheme", MainLauncher = false, ConfigurationChanges = ConfigChanges.ScreenSize | ConfigChanges.Orientation)]
+    [Activity(Label = "DojoApp ", Icon = "@drawable/icon", Theme = "@style/MainTheme", MainLauncher = true, ConfigurationChanges = ConfigChanges.ScreenSize | ConfigChanges.Orientation)]
     public class MainActivity : global::Xamarin.Forms.Platform.Android.FormsAppCompatActivity
     {
         protected override void OnCreate(Bundle bundle)
