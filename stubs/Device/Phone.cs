@@ -93,6 +93,9 @@ namespace PhoneStandIn
             return Settle(mark);
         }
 
+        /// <summary>Waits until the phone is quiet; returns what it showed meanwhile and the screen.</summary>
+        public string Look() => Settle(output.Count);
+
         /// <summary>Runs f on the UI thread and returns its result.</summary>
         public T Ui<T>(Func<T> f)
         {
