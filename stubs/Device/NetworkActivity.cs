@@ -9,10 +9,17 @@ namespace PhoneStandIn
 {
     static class NetworkActivity
     {
+        // A request is handed to the network from the thread pool, and its answer is read and
+        // handed back to the UI thread from there a little after the request ends.
+        static readonly TimeSpan AnswerTime = TimeSpan.FromMilliseconds(1000);
         static int inFlight;
         static int started;
+        static long lastEventTicks;
 
-        public static int InFlight => Volatile.Read(ref inFlight);
+        /// <summary>No request in flight, none waiting to be sent, and none just answered.</summary>
+        public static bool IsQuiet => Volatile.Read(ref inFlight) == 0
+            && ThreadPool.PendingWorkItemCount == 0
+            && DateTime.UtcNow.Ticks - Interlocked.Read(ref lastEventTicks) >= AnswerTime.Ticks;
 
         public static void Start()
         {
@@ -45,6 +52,7 @@ namespace PhoneStandIn
         {
             public void OnNext(KeyValuePair<string, object> value)
             {
+                Interlocked.Exchange(ref lastEventTicks, DateTime.UtcNow.Ticks);
                 if (value.Key == "System.Net.Http.HttpRequestOut.Start")
                 {
                     Interlocked.Increment(ref inFlight);

@@ -110,7 +110,7 @@ namespace PhoneStandIn
         string Settle(int mark)
         {
             var watch = Stopwatch.StartNew();
-            while (watch.Elapsed < MostWait && (looper.IdleTime < QuietTime || NetworkActivity.InFlight > 0))
+            while (watch.Elapsed < MostWait && (looper.IdleTime < QuietTime || !NetworkActivity.IsQuiet))
             {
                 Thread.Sleep(20);
             }

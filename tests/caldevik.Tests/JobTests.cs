@@ -26,8 +26,14 @@ namespace caldevik.Tests
             Assert.Equal("40.75", (string)device["Latitude"]);
             Assert.Equal("-73.99", (string)device["Longitude"]);
 
-            Thread.Sleep(3500);
-            Assert.StartsWith("carousel: 2/3 Focus, fitness", session.Screen().Single(line => line.StartsWith("carousel")));
+            var changes = new System.Collections.Concurrent.ConcurrentQueue<PositionChangedEventArgs>();
+            var carousel = session.Find<CarouselView>("carouselViewWelcome");
+            session.Phone.Ui(() => carousel.PositionChanged += (sender, e) => changes.Enqueue(e));
+            Thread.Sleep(3300);
+            Assert.NotEmpty(changes);
+            Assert.All(changes, e => Assert.Equal((e.PreviousPosition + 1) % 3, e.CurrentPosition));
+            var indicator = session.Find<Button>("btnIndicator" + (changes.Last().CurrentPosition + 1));
+            Assert.Equal(Color.Red, session.Phone.Ui(() => indicator.BackgroundColor));
         }
 
         [Fact]

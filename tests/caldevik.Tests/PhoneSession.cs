@@ -72,6 +72,8 @@ namespace caldevik.Tests
 
         public void Dispose()
         {
+            // The app is gone: its welcome screen stops rotating the carousel.
+            Phone.Ui(() => ((NavigationPage)Application.Current.MainPage).RootPage.IsVisible = false);
             server.StopAsync().GetAwaiter().GetResult();
             File.Delete(dataFile);
         }
