@@ -74,18 +74,9 @@ namespace Android.App
 
     public sealed class PendingIntent
     {
-        PendingIntent(Intent intent, PendingIntentFlags flags)
-        {
-            Intent = intent;
-            Flags = flags;
-        }
-
-        public Intent Intent { get; }
-        public PendingIntentFlags Flags { get; }
-
         public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags)
         {
-            return new PendingIntent(intent, flags);
+            return new PendingIntent();
         }
     }
 

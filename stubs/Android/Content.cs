@@ -25,10 +25,7 @@ namespace Android.Content
 
         public Intent(Context packageContext, Type type)
         {
-            Component = type;
         }
-
-        public Type Component { get; }
 
         public ActivityFlags Flags { get; private set; }
 

@@ -13,8 +13,6 @@ namespace Android.OS
 
         public ICollection<string> KeySet() => values.Keys;
 
-        public void PutString(string key, string value) => values[key] = value;
-
         /// <summary>The string under key; null for a value that is not a string.</summary>
         public string GetString(string key) => values.TryGetValue(key, out var value) ? value as string : null;
     }
@@ -73,16 +71,7 @@ namespace Android.OS
         public override void Post(SendOrPostCallback d, object state)
         {
             Interlocked.Exchange(ref lastWorkTicks, DateTime.UtcNow.Ticks);
-            if (!queue.IsAddingCompleted)
-            {
-                try
-                {
-                    queue.Add((d, state));
-                }
-                catch (InvalidOperationException)
-                {
-                }
-            }
+            queue.Add((d, state));
         }
 
         public void Post(Action action) => Post(_ => action(), null);
@@ -119,8 +108,6 @@ namespace Android.OS
                 throw failure;
             }
         }
-
-        public void Quit() => queue.CompleteAdding();
 
         void Loop()
         {

@@ -39,7 +39,7 @@ namespace Plugin.Toasts
         {
             Console.WriteLine($"toast: {options.Title} - {options.Description}");
             await Task.Delay(ShortDuration);
-            return new NotificationResult { Action = NotificationAction.Timeout };
+            return new NotificationResult();
         }
     }
 }

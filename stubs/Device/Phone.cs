@@ -41,9 +41,6 @@ namespace PhoneStandIn
             NetworkActivity.Start();
         }
 
-        /// <summary>Every line the phone has shown so far.</summary>
-        public IReadOnlyList<string> Lines => output.Snapshot();
-
         /// <summary>The page on top now.</summary>
         public Page TopPage => Ui(() => activity.TopPage);
 

@@ -1,5 +1,5 @@
-// Stand-in for Plugin.DeviceOrientation: the phone stand-in has no sensor, so a lock only
-// records the orientation asked for.
+// Stand-in for Plugin.DeviceOrientation: the phone stand-in has no sensor and no rotation, so a
+// lock has nothing to do.
 using System;
 using Plugin.DeviceOrientation.Abstractions;
 
@@ -14,7 +14,6 @@ namespace Plugin.DeviceOrientation.Abstractions
 
     public interface IDeviceOrientation
     {
-        DeviceOrientations CurrentOrientation { get; }
         void LockOrientation(DeviceOrientations orientation);
     }
 }
@@ -29,11 +28,8 @@ namespace Plugin.DeviceOrientation
 
         class LockedOrientation : IDeviceOrientation
         {
-            public DeviceOrientations CurrentOrientation { get; private set; } = DeviceOrientations.Portrait;
-
             public void LockOrientation(DeviceOrientations orientation)
             {
-                CurrentOrientation = orientation;
             }
         }
     }

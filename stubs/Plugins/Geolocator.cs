@@ -22,7 +22,6 @@ namespace Plugin.Geolocator.Abstractions
 
     public interface IGeolocator
     {
-        bool IsListening { get; }
         Task<bool> StartListeningAsync(TimeSpan minimumTime, double minimumDistance, bool includeHeading);
         Task<Position> GetPositionAsync(TimeSpan? timeout);
         Task<bool> StopListeningAsync();
@@ -39,11 +38,8 @@ namespace Plugin.Geolocator
 
         class EnvironmentGeolocator : IGeolocator
         {
-            public bool IsListening { get; private set; }
-
             public Task<bool> StartListeningAsync(TimeSpan minimumTime, double minimumDistance, bool includeHeading)
             {
-                IsListening = true;
                 return Task.FromResult(true);
             }
 
@@ -61,7 +57,6 @@ namespace Plugin.Geolocator
 
             public Task<bool> StopListeningAsync()
             {
-                IsListening = false;
                 return Task.FromResult(true);
             }
         }

@@ -3,16 +3,8 @@ using System.Threading.Tasks;
 
 namespace Plugin.Toasts
 {
-    public enum NotificationAction
-    {
-        Timeout,
-        Clicked,
-        Dismissed
-    }
-
     public class NotificationResult
     {
-        public NotificationAction Action { get; set; }
     }
 
     public class NotificationOptions
