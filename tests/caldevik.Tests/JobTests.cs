@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.Json.Nodes;
 using System.Threading;
 using caldevik.Presentation;
 using Xamarin.Forms;
@@ -294,7 +295,7 @@ namespace caldevik.Tests
         [Fact]
         public void DocumentListPage_ListsLocationsWithAPdfAndOpensOne()
         {
-            using var session = new PhoneSession();
+            using var session = new PhoneSession(data => ((JsonArray)data["Locations"])[1]["Pdf"] = "");
             session.Phone.Ui(() => session.Phone.TopPage.Navigation.PushModalAsync(new DocumentListPage()));
             var rows = PhoneSession.Lines(session.Phone.Look(), "row:");
             Assert.Equal(new[] { "row: Riverside Dojo", "row: Lakeside Dojo" }, rows);
