@@ -164,6 +164,7 @@ namespace caldevik.Tests
             System.IO.File.WriteAllBytes(file, new byte[] { 0xFF, 0xD8, 0xFF, 0xD9 });
             session.Send("photo " + file);
             var upload = session.Send("tap Upload");
+            System.IO.File.Delete(file);
             Assert.Contains("POST /UploadImage/UploadData caldevik-upload.jpg (4 bytes) held for approval", upload);
             Assert.Contains("alert: Picture Uploaded - It will be visible after admin approval. [OK]", upload);
             Assert.False((bool)session.State.Snapshot("Images").Last()["Approved"]);

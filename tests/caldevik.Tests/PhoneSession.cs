@@ -60,11 +60,6 @@ namespace caldevik.Tests
 
         public string Send(string command) => Phone.Send(command);
 
-        /// <summary>The screen as the phone shows it now.</summary>
-        public List<string> Screen() => Phone.Ui(() => PhoneStandIn.Screen.Render(Phone.TopPage));
-
-        public Page TopPage => Phone.TopPage;
-
         public T Find<T>(string name) where T : Element => Phone.Ui(() => Phone.TopPage.FindByName<T>(name));
 
         /// <summary>The lines of an output that start with prefix.</summary>
