@@ -143,11 +143,11 @@ namespace PhoneStandIn
             }
         }
 
-        /// <summary>The visible label texts in a view, in tree order.</summary>
-        static List<string> Labels(Element element)
+        /// <summary>The label texts in a view, in tree order: the visible ones, or all with hiddenToo.</summary>
+        static List<string> Labels(Element element, bool hiddenToo = false)
         {
             var texts = new List<string>();
-            if (element is VisualElement visual && !visual.IsVisible)
+            if (!hiddenToo && element is VisualElement visual && !visual.IsVisible)
             {
                 return texts;
             }
@@ -161,7 +161,7 @@ namespace PhoneStandIn
             }
             foreach (var child in Children(element))
             {
-                texts.AddRange(Labels(child));
+                texts.AddRange(Labels(child, hiddenToo));
             }
             return texts;
         }
@@ -251,24 +251,9 @@ namespace PhoneStandIn
             {
                 var slide = (View)carousel.ItemTemplate.CreateContent();
                 slide.BindingContext = slides[carousel.Position];
-                text = string.Join(" ", AllLabels(slide));
+                text = string.Join(" ", Labels(slide, hiddenToo: true));
             }
             return (carousel.Position + 1) + "/" + slides.Count + " " + text;
-        }
-
-        static IEnumerable<string> AllLabels(Element element)
-        {
-            if (element is Label label && !string.IsNullOrEmpty(label.Text))
-            {
-                yield return label.Text;
-            }
-            foreach (var child in Children(element))
-            {
-                foreach (var text in AllLabels(child))
-                {
-                    yield return text;
-                }
-            }
         }
     }
 }
