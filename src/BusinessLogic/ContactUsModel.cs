@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Newtonsoft.Json.Linq;
 
 namespace caldevik.BusinessLogic
@@ -47,9 +48,9 @@ namespace caldevik.BusinessLogic
 
         /// <summary>
         /// Any failure stops parsing part-way. Fields already read keep their values, and
-        /// OpeningHours can stay null.
+        /// OpeningHours can stay empty.
         /// </summary>
-        public ContactUsModel(JToken token)
+        public ContactUsModel(JToken token) : this()
         {
             try
             {
@@ -61,9 +62,10 @@ namespace caldevik.BusinessLogic
                 Email = token.Value<string>("Email");
                 WebsiteUrl = token.Value<string>("WebsiteUrl");
                 Pdf = token.Value<string>("Pdf");
-                // Latitude and Longitude arrive as strings and are parsed with the current
-                // culture. The distance is measured to the device position stored in Global.
-                Distance = new Coordinates(Double.Parse(Latitude), Double.Parse(Longitude)).DistanceTo(new Coordinates(Global.Gl_DeviceLatitude,Global.Gl_DeviceLongitude), UnitOfLength.Miles);
+                // Latitude and Longitude arrive as strings with a dot as decimal separator, whatever
+                // the device's culture. The distance is measured to the device position stored in
+                // Global.
+                Distance = new Coordinates(Double.Parse(Latitude, CultureInfo.InvariantCulture), Double.Parse(Longitude, CultureInfo.InvariantCulture)).DistanceTo(new Coordinates(Global.Gl_DeviceLatitude,Global.Gl_DeviceLongitude), UnitOfLength.Miles);
 
                 OpeningHours = new List<ContactUsOpeningHoursDetail>();
                 // Opening hours are read only from TimingsList. If that key is absent, SelectToken

@@ -37,7 +37,8 @@ namespace caldevik.DataAccess
                     // still reach SetResult as normal responses.
                     if (restResponse.ErrorException != null)
                     {
-                        throw new ApplicationException("Error retrieving response.", restResponse.ErrorException);
+                        tcs.SetException(new ApplicationException("Error retrieving response.", restResponse.ErrorException));
+                        return;
                     }
                     tcs.SetResult(restResponse);
                 });

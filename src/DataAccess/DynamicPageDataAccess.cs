@@ -34,7 +34,8 @@ namespace caldevik.DataAccess
                 {
                     if (restResponse.ErrorException != null)
                     {
-                        throw new ApplicationException("Error retrieving response.", restResponse.ErrorException);
+                        tcs.SetException(new ApplicationException("Error retrieving response.", restResponse.ErrorException));
+                        return;
                     }
                     tcs.SetResult(restResponse);
                 });
@@ -64,7 +65,8 @@ namespace caldevik.DataAccess
                     // back as a completed response with its status code.
                     if (restResponse.ErrorException != null)
                     {
-                        throw new ApplicationException("Error retrieving response.", restResponse.ErrorException);
+                        tcs.SetException(new ApplicationException("Error retrieving response.", restResponse.ErrorException));
+                        return;
                     }
                     tcs.SetResult(restResponse);
                 });

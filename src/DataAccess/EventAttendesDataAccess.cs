@@ -42,7 +42,8 @@ namespace caldevik.DataAccess
                     // completes the task with its HTTP status.
                     if (restResponse.ErrorException != null)
                     {
-                        throw new ApplicationException("Error retrieving response.", restResponse.ErrorException);
+                        tcs.SetException(new ApplicationException("Error retrieving response.", restResponse.ErrorException));
+                        return;
                     }
                     tcs.SetResult(restResponse);
                 });

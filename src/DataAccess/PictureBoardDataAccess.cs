@@ -34,7 +34,8 @@ namespace caldevik.DataAccess
                 {
                     if (restResponse.ErrorException != null)
                     {
-                        throw new ApplicationException("Error retrieving response.", restResponse.ErrorException);
+                        tcs.SetException(new ApplicationException("Error retrieving response.", restResponse.ErrorException));
+                        return;
                     }
                     tcs.SetResult(restResponse);
                 });
@@ -75,13 +76,15 @@ namespace caldevik.DataAccess
                     // completes the task with its HTTP status.
                     if (restResponse.ErrorException != null)
                     {
-                        throw new ApplicationException("Error retrieving response.", restResponse.ErrorException);
+                        tcs.SetException(new ApplicationException("Error retrieving response.", restResponse.ErrorException));
+                        return;
                     }
                     tcs.SetResult(restResponse);
                 });
             }
             catch (Exception ex)
             {
+                tcs.SetException(ex);
             }
             return await tcs.Task;
         }

@@ -33,7 +33,8 @@ namespace caldevik.DataAccess
                     // complete the task with the response.
                     if (restResponse.ErrorException != null)
                     {
-                        throw new ApplicationException("Error retrieving response.", restResponse.ErrorException);
+                        tcs.SetException(new ApplicationException("Error retrieving response.", restResponse.ErrorException));
+                        return;
                     }
                     tcs.SetResult(restResponse);
                 });

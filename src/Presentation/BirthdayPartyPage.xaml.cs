@@ -51,9 +51,16 @@ namespace caldevik.Presentation
 					this.webViewBirthday.Source = source;
 
 				}
+				else
+				{
+					this.listViewLoading.IsVisible = false;
+					this.listViewLoading.IsRefreshing = false;
+				}
 			}
 			catch (Exception)
 			{
+				this.listViewLoading.IsVisible = false;
+				this.listViewLoading.IsRefreshing = false;
 			}
 		}
 	}

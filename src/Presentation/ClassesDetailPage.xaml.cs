@@ -1,4 +1,5 @@
 using System;
+using System.Net;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -40,7 +41,7 @@ namespace caldevik.Presentation
                 webViewPdf.Navigated += WebViewPdf_Navigated;
 
                 //Load content
-                webViewPdf.Source = "https://docs.google.com/gview?embedded=true&url=" + SelectedClassesModel.Pdf;
+                webViewPdf.Source = "https://docs.google.com/gview?embedded=true&url=" + WebUtility.UrlEncode(SelectedClassesModel.Pdf);
             }
 
             // Starts the spinner even when model is null; in that case no Navigated handler is

@@ -1,6 +1,7 @@
 using caldevik.BusinessLogic;
 using Plugin.Messaging;
 using System;
+using System.Globalization;
 using System.Net;
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
@@ -127,10 +128,9 @@ namespace caldevik.Presentation
                 // second map in the grid.
                 gridMap.Children.Clear();
 
-                // double.Parse uses the current culture, so a coordinate such as "59.91" can fail
-                // on a device whose decimal separator is a comma; any parse failure leaves the map
-                // area empty because of the catch below.
-                Position _position = new Position((double.Parse(SelectedContactUs.Latitude)), double.Parse(SelectedContactUs.Longitude));
+                // The coordinates use a dot as decimal separator whatever the device's culture; any
+                // parse failure leaves the map area empty because of the catch below.
+                Position _position = new Position((double.Parse(SelectedContactUs.Latitude, CultureInfo.InvariantCulture)), double.Parse(SelectedContactUs.Longitude, CultureInfo.InvariantCulture));
 
                 Map _map = new Map();
                 // Disabled so the map does not take touch gestures from the surrounding

@@ -1,4 +1,5 @@
 using System;
+using System.Net;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -26,7 +27,7 @@ namespace caldevik.Presentation
             // The viewer renders the file at the appended address, so Pdf must be a publicly
             // reachable URL; with the default empty Pdf the viewer opens with no document.
             var googleDocs = "https://docs.google.com/gview?embedded=true&url=";
-            webViewPdf.Source = googleDocs + Pdf;
+            webViewPdf.Source = googleDocs + WebUtility.UrlEncode(Pdf);
 
             // The ListView is never populated; its pull-to-refresh spinner serves only as the
             // loading indicator, shown until Navigated fires.

@@ -51,6 +51,8 @@ namespace caldevik.Presentation
 			}
 			catch (Exception)
 			{
+				this.listViewLoading.IsVisible = false;
+				this.listViewLoading.IsRefreshing = false;
 			}
 		}
 	}

@@ -40,8 +40,8 @@ namespace caldevik.Presentation
                     // code rather than by pulling.
                     listViewMoreButtons.IsRefreshing = true;
                     listViewMoreButtons.IsEnabled = false;
-                    // The list stays empty until the load finishes; on any failure ItemsSource is
-                    // never set again, so the list shows nothing, fixed entries included.
+                    // The list stays empty until the load finishes; on a failure it shows the fixed
+                    // entries.
                     listViewMoreButtons.ItemsSource = null;
                     // The fixed entries are rebuilt on every load, so a refresh never duplicates
                     // them; server pages are appended after them in server order.
@@ -71,7 +71,7 @@ namespace caldevik.Presentation
                 }
                 catch(Exception ex)
                 {
-                
+                    listViewMoreButtons.ItemsSource = MoreButtonsList;
                 }
                 finally
                 {

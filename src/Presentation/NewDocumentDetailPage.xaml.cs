@@ -1,4 +1,5 @@
 using System;
+using System.Net;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using caldevik.BusinessLogic;
@@ -26,9 +27,9 @@ namespace caldevik.Presentation
                 lblDocumentTitle.Text = SelectedDocument.Title;
                 webViewPdf.Navigating += WebViewPdf_Navigating;
                 webViewPdf.Navigated += WebViewPdf_Navigated;
-                // The PDF address is appended unencoded, so any query characters in it become part
-                // of the viewer's URL.
-                webViewPdf.Source = "https://docs.google.com/gview?embedded=true&url=" + SelectedDocument.Pdf;
+                // The PDF address is encoded, so any query characters in it stay part of the
+                // document's address.
+                webViewPdf.Source = "https://docs.google.com/gview?embedded=true&url=" + WebUtility.UrlEncode(SelectedDocument.Pdf);
             }
 
           

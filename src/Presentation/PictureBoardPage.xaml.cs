@@ -75,9 +75,9 @@ namespace caldevik.Presentation
                 colCount = 0;
                 imageCount = 0;
                 // Grid.Width is -1 until the first layout pass, and the constructor starts this
-                // load, so the first load can get a negative width here. With a laid-out grid 400
-                // wide, each cell is 100.
-                imgWidth = gridImages.Width / 4;
+                // load, so the first load then takes the width of the app's window. With a
+                // laid-out grid 400 wide, each cell is 100.
+                imgWidth = (gridImages.Width > 0 ? gridImages.Width : Application.Current.MainPage.Width) / 4;
 
                 imageCount = 0;
 

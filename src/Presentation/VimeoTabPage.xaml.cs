@@ -27,7 +27,7 @@ namespace caldevik.Presentation
         {
             // Case-insensitive check; reloads the channel only when the current source no longer
             // contains the channel id.
-            if (myWebView.Source.ToString().ToLower().Contains(Global.VimeoChannelId.ToLower()) == false)
+            if (((UrlWebViewSource)myWebView.Source).Url.ToLower().Contains(Global.VimeoChannelId.ToLower()) == false)
             {
                 myWebView.Source = Global.VimeoChannelURL;
             }

@@ -74,7 +74,8 @@ namespace caldevik.Presentation {
 			try
 			{
 				// Listening starts with a 1 second interval and 10 m distance so a fix can arrive
-				// before GetPositionAsync, and it is stopped once one position is read.
+				// before GetPositionAsync, and it is stopped once one position is read or the
+				// attempt fails.
 				await Plugin.Geolocator.CrossGeolocator.Current.StartListeningAsync(TimeSpan.FromSeconds(1), 10, false);
 
 				Plugin.Geolocator.Abstractions.Position position = await Plugin.Geolocator.CrossGeolocator.Current.GetPositionAsync(null);
@@ -87,8 +88,8 @@ namespace caldevik.Presentation {
 				caldevik.DataAccess.UserDeviceDataAccess userDeviceDataAccess = new caldevik.DataAccess.UserDeviceDataAccess();
 				caldevik.BusinessLogic.UserDeviceModel userDevice = new caldevik.BusinessLogic.UserDeviceModel()
 				{
-					Latitude = Global.Gl_DeviceLatitude.ToString(),
-					Longitude = Global.Gl_DeviceLongitude.ToString(),
+					Latitude = Global.Gl_DeviceLatitude.ToString(System.Globalization.CultureInfo.InvariantCulture),
+					Longitude = Global.Gl_DeviceLongitude.ToString(System.Globalization.CultureInfo.InvariantCulture),
 					DeviceType = Device.RuntimePlatform
 				};
 				// The device token identifies this device on the server alongside its coordinates
@@ -100,6 +101,7 @@ namespace caldevik.Presentation {
 			}
 			catch (Exception ex)
 			{
+				await Plugin.Geolocator.CrossGeolocator.Current.StopListeningAsync();
  				return;
 
 			}
@@ -115,8 +117,8 @@ namespace caldevik.Presentation {
 				caldevik.DataAccess.UserDeviceDataAccess userDeviceDataAccess = new caldevik.DataAccess.UserDeviceDataAccess();
 				caldevik.BusinessLogic.UserDeviceModel userDevice = new caldevik.BusinessLogic.UserDeviceModel()
 				{
-					Latitude = Global.Gl_DeviceLatitude.ToString(),
-					Longitude = Global.Gl_DeviceLongitude.ToString(),
+					Latitude = Global.Gl_DeviceLatitude.ToString(System.Globalization.CultureInfo.InvariantCulture),
+					Longitude = Global.Gl_DeviceLongitude.ToString(System.Globalization.CultureInfo.InvariantCulture),
 					DeviceType = Device.RuntimePlatform
 				};
 				userDevice.DeviceId = Global.DeviceToken;
@@ -214,19 +216,26 @@ namespace caldevik.Presentation {
 			var allButtons = new List<SwitchboardButton>();
 			allButtons.Add(DynamicButton1);
 			allButtons.Add(DynamicButton2);
-			var DynamicButtonList = await dynamicPageDA.GetAllDynamicPageListAsync();
-			var o = Newtonsoft.Json.Linq.JObject.Parse(DynamicButtonList.Content);
-
-			var TabPageList = o.SelectToken("data").Children().ToList();
-			for (int i = 0; i < TabPageList.Count; i++)
+			try
 			{
-				// allButtons holds two items, so any index above 1 would be out of range.
-				if (i > 1)
+				var DynamicButtonList = await dynamicPageDA.GetAllDynamicPageListAsync();
+				var o = Newtonsoft.Json.Linq.JObject.Parse(DynamicButtonList.Content);
+
+				var TabPageList = o.SelectToken("data").Children().ToList();
+				for (int i = 0; i < TabPageList.Count; i++)
 				{
-					break;
+					// allButtons holds two items, so any index above 1 would be out of range.
+					if (i > 1)
+					{
+						break;
+					}
+					allButtons[i].Label = TabPageList[i].Value<string>("Title");
+					allButtons[i].PageId = TabPageList[i].Value<int>("Id");
 				}
-				allButtons[i].Label = TabPageList[i].Value<string>("Title");
-				allButtons[i].PageId = TabPageList[i].Value<int>("Id");
+			}
+			catch (Exception ex)
+			{
+
 			}
 
 		}

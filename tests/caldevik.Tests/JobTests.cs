@@ -107,7 +107,7 @@ namespace caldevik.Tests
             Assert.Contains("row: Adults", session.Send("tap Classes"));
             var detail = session.Send("tap Adults");
             Assert.Contains("=== ClassesDetailPage ===", detail);
-            Assert.Contains("web: https://docs.google.com/gview?embedded=true&url=https://www.example.com/pdf/adults.pdf", detail);
+            Assert.Contains("web: https://docs.google.com/gview?embedded=true&url=https%3A%2F%2Fwww.example.com%2Fpdf%2Fadults.pdf", detail);
         }
 
         [Fact]
@@ -193,7 +193,7 @@ namespace caldevik.Tests
             using var session = new PhoneSession();
             var rows = PhoneSession.Lines(session.Send("tap Documents"), "row:");
             Assert.Equal(new[] { "row: Student Handbook", "row: Class Schedule", "row: Belt Testing Requirements" }, rows);
-            Assert.Contains("web: https://docs.google.com/gview?embedded=true&url=https://www.example.com/pdf/schedule.pdf", session.Send("tap Class Schedule"));
+            Assert.Contains("web: https://docs.google.com/gview?embedded=true&url=https%3A%2F%2Fwww.example.com%2Fpdf%2Fschedule.pdf", session.Send("tap Class Schedule"));
         }
 
         [Fact]
@@ -264,6 +264,7 @@ namespace caldevik.Tests
             int established = output.IndexOf("alert: Alert - Connection established [ok]", StringComparison.Ordinal);
             int lost = output.IndexOf("alert: Alert - Lost connection [ok]", StringComparison.Ordinal);
             Assert.True(offline >= 0 && established > offline && lost > established, output);
+            Assert.DoesNotContain("FATAL EXCEPTION", output);
         }
 
         [Fact]
@@ -302,7 +303,7 @@ namespace caldevik.Tests
             Assert.Equal(new[] { "row: Riverside Dojo", "row: Lakeside Dojo" }, rows);
             var detail = session.Send("tap Lakeside Dojo");
             Assert.Contains("label: Lakeside Dojo", detail);
-            Assert.Contains("web: https://docs.google.com/gview?embedded=true&url=https://www.example.com/pdf/lakeside-schedule.pdf", detail);
+            Assert.Contains("web: https://docs.google.com/gview?embedded=true&url=https%3A%2F%2Fwww.example.com%2Fpdf%2Flakeside-schedule.pdf", detail);
         }
     }
 }

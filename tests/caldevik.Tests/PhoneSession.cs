@@ -60,6 +60,9 @@ namespace caldevik.Tests
 
         public string Send(string command) => Phone.Send(command);
 
+        /// <summary>The web service goes away: its port refuses connections from now on.</summary>
+        public void StopServer() => server.StopAsync().GetAwaiter().GetResult();
+
         public T Find<T>(string name) where T : Element => Phone.Ui(() => Phone.TopPage.FindByName<T>(name));
 
         /// <summary>The lines of an output that start with prefix.</summary>

@@ -32,7 +32,7 @@ namespace caldevik.Tests
         }
 
         [Fact]
-        public void Locations_AreSortedNearestFirstFromTheDevicesFix_AndWithoutAFixNoDeviceIsRegistered()
+        public void Locations_AreSortedNearestFirstFromTheDevicesFix_EvenUnderACommaDecimalCulture_AndWithoutAFixNoDeviceIsRegistered()
         {
             using (var session = new PhoneSession(location: "40.9,-74.2"))
             {
@@ -44,6 +44,19 @@ namespace caldevik.Tests
             {
                 Assert.Empty(session.State.Snapshot("Devices"));
                 Assert.Equal(0, Global.Gl_DeviceLatitude);
+            }
+            CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                using var session = new PhoneSession();
+                var rows = PhoneSession.Lines(session.Send("tap Contact Us"), "row:");
+                Assert.Equal(new[] { "row: Riverside Dojo | 0,0 miles", "row: Lakeside Dojo | 0,9 miles", "row: Hillside Dojo | 15,1 miles" }, rows);
+                Assert.Contains("pin: 100 River Road, Springfield (40.75, -73.99)", session.Send("tap Riverside Dojo"));
+                Assert.Equal("40.75", (string)Assert.Single(session.State.Snapshot("Devices"))["Latitude"]);
+            }
+            finally
+            {
+                CultureInfo.DefaultThreadCurrentCulture = null;
             }
         }
 
@@ -164,17 +177,64 @@ namespace caldevik.Tests
         public void Gallery_FillsFourPicturesARowNewestFirst_PreferringTheThumbnail()
         {
             using var session = new PhoneSession();
-            session.Send("tap Gallery");
-            var cells = session.Phone.Ui(() => session.Phone.TopPage.FindByName<Grid>("gridImages").Children.OfType<CachedImage>()
+            List<(int, int, string)> Cells(Page page) => session.Phone.Ui(() => page.FindByName<Grid>("gridImages").Children.OfType<CachedImage>()
                 .Select(image => (Grid.GetRow(image), Grid.GetColumn(image), ((UriImageSource)image.Source).Uri.OriginalString)).ToList());
-            Assert.Equal(new[]
+            session.Send("tap Gallery");
+            var expected = new[]
             {
                 (0, 0, "https://www.example.com/gallery/thumb/5.jpg"),
                 (0, 1, "https://www.example.com/gallery/thumb/4.jpg"),
                 (0, 2, "https://www.example.com/gallery/3.jpg"),
                 (0, 3, "https://www.example.com/gallery/thumb/2.jpg"),
                 (1, 0, "https://www.example.com/gallery/thumb/1.jpg")
-            }, cells);
+            };
+            Assert.Equal(expected, Cells(session.Phone.TopPage));
+            // A page whose pictures arrive before its first layout, while its grid is -1 wide.
+            var unshown = session.Phone.Ui(() => new PictureBoardPage());
+            session.Phone.Look();
+            Assert.Equal(expected, Cells(unshown));
+        }
+
+        /// <summary>
+        /// The web service goes away while the app runs: pages still open and stop loading, the
+        /// More page keeps its fixed entries, and a failed sign-up or upload gives its button back.
+        /// </summary>
+        [Fact]
+        public void ServerGone_PagesOpenAndStopLoading_FixedEntriesStay_ButtonsComeBack()
+        {
+            using var session = new PhoneSession();
+            bool Refreshing(string name) => session.Phone.Ui(() => session.Find<ListView>(name).IsRefreshing);
+            bool Enabled(string name) => session.Phone.Ui(() => session.Find<Button>(name).IsEnabled);
+            session.Send("tap Events");
+            session.Send("tap Black Belt Ceremony");
+            session.StopServer();
+            session.Send("type Your name Dana Fox");
+            session.Send("tap Going");
+            Assert.True(Enabled("btnGoing"));
+            session.Send("back");
+            session.Send("back");
+
+            Assert.Contains("=== ContactUsTabPage ===", session.Send("tap Contact Us"));
+            session.Send("back");
+            session.Send("tap About Us");
+            Assert.False(Refreshing("listViewAboutUs"));
+            session.Send("back");
+            session.Send("tap Birthday Parties");
+            Assert.False(Refreshing("listViewLoading"));
+            session.Send("back");
+            session.Send("tap Gallery");
+            session.Send("photo " + System.IO.Path.Combine(System.IO.Path.GetTempPath(), "caldevik-missing.jpg"));
+            session.Send("tap Upload");
+            Assert.True(Enabled("btnUploadImage"));
+            session.Send("back");
+
+            session.Phone.Ui(() =>
+            {
+                var more = new MoreTabPage();
+                session.Phone.TopPage.Navigation.PushModalAsync(more);
+                more.LoadDynamicPagesAsync();
+            });
+            Assert.Equal(10, PhoneSession.Lines(session.Phone.Look(), "row:").Count);
         }
 
         [Fact]
