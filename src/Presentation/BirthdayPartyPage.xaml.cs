@@ -51,16 +51,18 @@ namespace caldevik.Presentation
 					this.webViewBirthday.Source = source;
 
 				}
-				else
+			}
+			catch (Exception)
+			{
+			}
+			finally
+			{
+				// With nothing to load, Navigated never comes to hide the spinner.
+				if (this.webViewBirthday.Source == null)
 				{
 					this.listViewLoading.IsVisible = false;
 					this.listViewLoading.IsRefreshing = false;
 				}
-			}
-			catch (Exception)
-			{
-				this.listViewLoading.IsVisible = false;
-				this.listViewLoading.IsRefreshing = false;
 			}
 		}
 	}
