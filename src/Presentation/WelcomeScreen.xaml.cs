@@ -1,19 +1,29 @@
-#pragma warning disable 1591
-
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
+using caldevik.BusinessLogic;
+using caldevik.DataAccess;
+using Newtonsoft.Json.Linq;
+using Plugin.Connectivity;
+using Plugin.Connectivity.Abstractions;
+using Plugin.Geolocator;
+using Plugin.Geolocator.Abstractions;
+using Plugin.Share;
+using Plugin.Share.Abstractions;
+using Plugin.Toasts;
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 
 namespace caldevik.Presentation {
-	[global::Xamarin.Forms.Xaml.XamlCompilationAttribute (global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
-	public partial class WelcomeScreen : global::Xamarin.Forms.ContentPage {
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class WelcomeScreen : ContentPage {
 		bool IsBackPressed;
 		int SelectedIndex;
 		System.Timers.Timer myTimer;
-		caldevik.DataAccess.DynamicPageDataAccess dynamicPageDA = new caldevik.DataAccess.DynamicPageDataAccess();
-		caldevik.DataAccess.WelcomeDataAccess welcomeDA = new caldevik.DataAccess.WelcomeDataAccess();
-		List<caldevik.BusinessLogic.WelcomeScreenTabModel> WelcomeTabs = new List<caldevik.BusinessLogic.WelcomeScreenTabModel>();
+		DynamicPageDataAccess dynamicPageDA = new DynamicPageDataAccess();
+		WelcomeDataAccess welcomeDA = new WelcomeDataAccess();
+		List<WelcomeScreenTabModel> WelcomeTabs = new List<WelcomeScreenTabModel>();
 
 		/// <summary>
 		/// Constructor order matters: GetWelcomeMessages creates and starts myTimer, and
@@ -45,7 +55,7 @@ namespace caldevik.Presentation {
 			Mimic_BtnStart_ClickedAsync();
 			LoadTabPages();
 			GetLocationAsync();
-			Plugin.Connectivity.CrossConnectivity.Current.ConnectivityChanged += Current_ConnectivityChangedAsync;
+			CrossConnectivity.Current.ConnectivityChanged += Current_ConnectivityChangedAsync;
 		}
 
 
@@ -57,7 +67,7 @@ namespace caldevik.Presentation {
 			Global.IsOnWelcome = true;
 		}
 
-		async void Current_ConnectivityChangedAsync(object sender, Plugin.Connectivity.Abstractions.ConnectivityChangedEventArgs e)
+		async void Current_ConnectivityChangedAsync(object sender, ConnectivityChangedEventArgs e)
 		{
 			if (!e.IsConnected)
 			{
@@ -76,20 +86,20 @@ namespace caldevik.Presentation {
 				// Listening starts with a 1 second interval and 10 m distance so a fix can arrive
 				// before GetPositionAsync, and it is stopped once one position is read or the
 				// attempt fails.
-				await Plugin.Geolocator.CrossGeolocator.Current.StartListeningAsync(TimeSpan.FromSeconds(1), 10, false);
+				await CrossGeolocator.Current.StartListeningAsync(TimeSpan.FromSeconds(1), 10, false);
 
-				Plugin.Geolocator.Abstractions.Position position = await Plugin.Geolocator.CrossGeolocator.Current.GetPositionAsync(null);
+				Position position = await CrossGeolocator.Current.GetPositionAsync(null);
 
-				await Plugin.Geolocator.CrossGeolocator.Current.StopListeningAsync();
+				await CrossGeolocator.Current.StopListeningAsync();
 				Global.Gl_DeviceLatitude = position.Latitude;
 				Global.Gl_DeviceLongitude = position.Longitude;
 				// Updating Location to Server
 
-				caldevik.DataAccess.UserDeviceDataAccess userDeviceDataAccess = new caldevik.DataAccess.UserDeviceDataAccess();
-				caldevik.BusinessLogic.UserDeviceModel userDevice = new caldevik.BusinessLogic.UserDeviceModel()
+				UserDeviceDataAccess userDeviceDataAccess = new UserDeviceDataAccess();
+				UserDeviceModel userDevice = new UserDeviceModel()
 				{
-					Latitude = Global.Gl_DeviceLatitude.ToString(System.Globalization.CultureInfo.InvariantCulture),
-					Longitude = Global.Gl_DeviceLongitude.ToString(System.Globalization.CultureInfo.InvariantCulture),
+					Latitude = Global.Gl_DeviceLatitude.ToString(CultureInfo.InvariantCulture),
+					Longitude = Global.Gl_DeviceLongitude.ToString(CultureInfo.InvariantCulture),
 					DeviceType = Device.RuntimePlatform
 				};
 				// The device token identifies this device on the server alongside its coordinates
@@ -101,7 +111,7 @@ namespace caldevik.Presentation {
 			}
 			catch (Exception ex)
 			{
-				await Plugin.Geolocator.CrossGeolocator.Current.StopListeningAsync();
+				await CrossGeolocator.Current.StopListeningAsync();
  				return;
 
 			}
@@ -114,11 +124,11 @@ namespace caldevik.Presentation {
 			{
    				// Updating Location to Server
 
-				caldevik.DataAccess.UserDeviceDataAccess userDeviceDataAccess = new caldevik.DataAccess.UserDeviceDataAccess();
-				caldevik.BusinessLogic.UserDeviceModel userDevice = new caldevik.BusinessLogic.UserDeviceModel()
+				UserDeviceDataAccess userDeviceDataAccess = new UserDeviceDataAccess();
+				UserDeviceModel userDevice = new UserDeviceModel()
 				{
-					Latitude = Global.Gl_DeviceLatitude.ToString(System.Globalization.CultureInfo.InvariantCulture),
-					Longitude = Global.Gl_DeviceLongitude.ToString(System.Globalization.CultureInfo.InvariantCulture),
+					Latitude = Global.Gl_DeviceLatitude.ToString(CultureInfo.InvariantCulture),
+					Longitude = Global.Gl_DeviceLongitude.ToString(CultureInfo.InvariantCulture),
 					DeviceType = Device.RuntimePlatform
 				};
 				userDevice.DeviceId = Global.DeviceToken;
@@ -183,7 +193,7 @@ namespace caldevik.Presentation {
 		{
 			try
 			{
-				int.TryParse(e.CurrentPosition.ToString(), out SelectedIndex);
+				SelectedIndex = e.CurrentPosition;
 				this.btnIndicator1.BackgroundColor = Color.Transparent;
 				this.btnIndicator2.BackgroundColor = Color.Transparent;
 				this.btnIndicator3.BackgroundColor = Color.Transparent;
@@ -218,19 +228,19 @@ namespace caldevik.Presentation {
 			allButtons.Add(DynamicButton2);
 			try
 			{
-				var DynamicButtonList = await dynamicPageDA.GetAllDynamicPageListAsync();
-				var o = Newtonsoft.Json.Linq.JObject.Parse(DynamicButtonList.Content);
+				var response = await dynamicPageDA.GetAllDynamicPageListAsync();
+				var json = JObject.Parse(response.Content);
 
-				var TabPageList = o.SelectToken("data").Children().ToList();
-				for (int i = 0; i < TabPageList.Count; i++)
+				var dynamicPageList = json.SelectToken("data").Children().ToList();
+				for (int i = 0; i < dynamicPageList.Count; i++)
 				{
 					// allButtons holds two items, so any index above 1 would be out of range.
 					if (i > 1)
 					{
 						break;
 					}
-					allButtons[i].Label = TabPageList[i].Value<string>("Title");
-					allButtons[i].PageId = TabPageList[i].Value<int>("Id");
+					allButtons[i].Label = dynamicPageList[i].Value<string>("Title");
+					allButtons[i].PageId = dynamicPageList[i].Value<int>("Id");
 				}
 			}
 			catch (Exception ex)
@@ -253,7 +263,7 @@ namespace caldevik.Presentation {
 				{
 					CheckPermissions();
 
-					if (!Plugin.Connectivity.CrossConnectivity.Current.IsConnected)
+					if (!CrossConnectivity.Current.IsConnected)
 					{
 						await DisplayAlert("Alert", "No Network Connection!", "ok");
 					}
@@ -288,7 +298,7 @@ namespace caldevik.Presentation {
 
 					CheckPermissions();
 
-					if (!Plugin.Connectivity.CrossConnectivity.Current.IsConnected)
+					if (!CrossConnectivity.Current.IsConnected)
 					{
 						await DisplayAlert("Alert", "No Network Connection!", "ok");
 					}
@@ -313,10 +323,10 @@ namespace caldevik.Presentation {
 		/// </summary>
 		void GetWelcomeMessages()
 		{
-			WelcomeTabs = new List<caldevik.BusinessLogic.WelcomeScreenTabModel>(){
-				new caldevik.BusinessLogic.WelcomeScreenTabModel(){LabelText="We strive to develop the full potential in our students, enabling them to embrace the challenges of life more successfully.", WelcomeImage="welcome1.png"},
-				new caldevik.BusinessLogic.WelcomeScreenTabModel(){LabelText="We strive to develop the full potential in our students, enabling them to embrace the challenges of life more successfully.", WelcomeImage="welcome2.png"},
-				new caldevik.BusinessLogic.WelcomeScreenTabModel(){LabelText="We strive to develop the full potential in our students, enabling them to embrace the challenges of life more successfully.", WelcomeImage="welcome3.png"}
+			WelcomeTabs = new List<WelcomeScreenTabModel>(){
+				new WelcomeScreenTabModel(){LabelText="We strive to develop the full potential in our students, enabling them to embrace the challenges of life more successfully.", WelcomeImage="welcome1.png"},
+				new WelcomeScreenTabModel(){LabelText="We strive to develop the full potential in our students, enabling them to embrace the challenges of life more successfully.", WelcomeImage="welcome2.png"},
+				new WelcomeScreenTabModel(){LabelText="We strive to develop the full potential in our students, enabling them to embrace the challenges of life more successfully.", WelcomeImage="welcome3.png"}
 			};
 
 
@@ -324,8 +334,8 @@ namespace caldevik.Presentation {
 			{
 				if (!string.IsNullOrEmpty(Global.WelcomeMessage))
 				{
-					var o = Newtonsoft.Json.Linq.JObject.Parse(Global.WelcomeMessage);
-					var MessageList = o.SelectToken("data").Children().ToList();
+					var json = JObject.Parse(Global.WelcomeMessage);
+					var MessageList = json.SelectToken("data").Children().ToList();
 
 					if (MessageList.Count > 0)
 					{
@@ -368,7 +378,7 @@ namespace caldevik.Presentation {
 
 		async void CheckInternetConnection()
 		{
-			if (!Plugin.Connectivity.CrossConnectivity.Current.IsConnected)
+			if (!CrossConnectivity.Current.IsConnected)
 			{
 				await DisplayAlert("Alert", "No Network Connection!", "ok");
 			}
@@ -386,20 +396,20 @@ namespace caldevik.Presentation {
 				if (!IsBackPressed)
 				{
 					IsBackPressed = true;
-					var options = new Plugin.Toasts.NotificationOptions()
+					var options = new NotificationOptions()
 					{
 						Title = "Exit",
 						Description = "Click Back Again to Exit",
 						IsClickable = false
 					};
 
-					var notification = DependencyService.Get<Plugin.Toasts.IToastNotificator>();
+					var notification = DependencyService.Get<IToastNotificator>();
 
 					options.ClearFromHistory = true;
 
 					Device.BeginInvokeOnMainThread(async () =>
 					{
-						var result = await notification.Notify(options);
+						await notification.Notify(options);
 						// Runs once Notify completes, which ends the window in which a second back
 						// press exits.
 						IsBackPressed = false;
@@ -634,7 +644,7 @@ namespace caldevik.Presentation {
 		public async void ShareTapped(object sender, EventArgs args)
 		{
 			this.CheckInternetConnection();
-			await Plugin.Share.CrossShare.Current.Share(new Plugin.Share.Abstractions.ShareMessage
+			await CrossShare.Current.Share(new ShareMessage
 			{
 				Title = Global.InstituteTitle,
 				Text = Global.InstituteTitle,
