@@ -1,9 +1,15 @@
 using System;
 using System.Linq;
+using caldevik.DataAccess;
+using Newtonsoft.Json.Linq;
+using RestSharp;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
 namespace caldevik.Presentation
 {
-	[Xamarin.Forms.Xaml.XamlCompilation(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
-	public partial class BirthdayPartyPage : Xamarin.Forms.ContentPage
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class BirthdayPartyPage : ContentPage
 	{
 		public BirthdayPartyPage()
 		{
@@ -17,7 +23,7 @@ namespace caldevik.Presentation
 
 		}
 
-		private void WebViewBirthday_Navigated(object sender, Xamarin.Forms.WebNavigatedEventArgs e)
+		private void WebViewBirthday_Navigated(object sender, WebNavigatedEventArgs e)
 		{
 			this.listViewLoading.IsVisible = false;
 			this.listViewLoading.IsRefreshing = false;
@@ -38,16 +44,16 @@ namespace caldevik.Presentation
 			{
 				this.listViewLoading.IsVisible = true;
 				this.listViewLoading.IsRefreshing = true;
-				Xamarin.Forms.HtmlWebViewSource source = new Xamarin.Forms.HtmlWebViewSource();
-				caldevik.DataAccess.BirthdayPartyDataAccess bd = new caldevik.DataAccess.BirthdayPartyDataAccess();
-				RestSharp.IRestResponse response = await bd.GetBirthdayPartyDetailsAsync();
+				HtmlWebViewSource source = new HtmlWebViewSource();
+				BirthdayPartyDataAccess birthdayPartyDA = new BirthdayPartyDataAccess();
+				IRestResponse response = await birthdayPartyDA.GetBirthdayPartyDetailsAsync();
 				// Expects a JSON object whose "data" member holds at least one entry; only the
 				// first entry's "Description" is shown as HTML.
-				Newtonsoft.Json.Linq.JObject o = Newtonsoft.Json.Linq.JObject.Parse(response.Content);
-				var test = o.SelectToken("data").Children().ToList();
-				if (test.Count > 0)
+				JObject json = JObject.Parse(response.Content);
+				var birthdayPartyList = json.SelectToken("data").Children().ToList();
+				if (birthdayPartyList.Count > 0)
 				{
-					source.Html = test[0].Value<string>("Description");
+					source.Html = birthdayPartyList[0].Value<string>("Description");
 					this.webViewBirthday.Source = source;
 
 				}

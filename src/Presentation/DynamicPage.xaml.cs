@@ -1,8 +1,15 @@
 using System;
+using caldevik.BusinessLogic;
+using caldevik.DataAccess;
+using Newtonsoft.Json.Linq;
+using RestSharp;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
 namespace caldevik.Presentation
 {
-	[Xamarin.Forms.Xaml.XamlCompilation(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
-	public partial class DynamicPage : Xamarin.Forms.ContentPage
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class DynamicPage : ContentPage
 	{
 		int PageId;
 
@@ -22,7 +29,7 @@ namespace caldevik.Presentation
 			this.LoadDynamicPageAsync();
 		}
 
-		private void WebViewDynamicPage_Navigated(object sender, Xamarin.Forms.WebNavigatedEventArgs e)
+		private void WebViewDynamicPage_Navigated(object sender, WebNavigatedEventArgs e)
 		{
 			this.listViewLoading.IsVisible = false;
 			this.listViewLoading.IsRefreshing = false;
@@ -42,12 +49,12 @@ namespace caldevik.Presentation
 			{
 				this.listViewLoading.IsVisible = true;
 				this.listViewLoading.IsRefreshing = true;
-				caldevik.DataAccess.DynamicPageDataAccess da = new caldevik.DataAccess.DynamicPageDataAccess();
-				RestSharp.IRestResponse response = await da.GetDynamicPageDetailsAsync(this.PageId);
+				DynamicPageDataAccess dynamicPageDA = new DynamicPageDataAccess();
+				IRestResponse response = await dynamicPageDA.GetDynamicPageDetailsAsync(this.PageId);
 				// "data" holds the one page; its Description is shown as HTML.
-				Newtonsoft.Json.Linq.JObject o = Newtonsoft.Json.Linq.JObject.Parse(response.Content);
-				caldevik.BusinessLogic.DynamicPageModel page = new caldevik.BusinessLogic.DynamicPageModel(o.SelectToken("data"));
-				this.webViewDynamicPage.Source = new Xamarin.Forms.HtmlWebViewSource { Html = page.Description };
+				JObject json = JObject.Parse(response.Content);
+				DynamicPageModel page = new DynamicPageModel(json.SelectToken("data"));
+				this.webViewDynamicPage.Source = new HtmlWebViewSource { Html = page.Description };
 			}
 			catch (Exception)
 			{
