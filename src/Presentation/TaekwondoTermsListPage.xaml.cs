@@ -24,12 +24,12 @@ namespace caldevik.Presentation
            
             // Runs without being awaited, so the page shows first and fills the list when the
             // fetch completes.
-            this.LoadAllKoreanTermsCategoriesAsync();
+            this.LoadAllKoreanTermsAsync();
         }
 
         void ListViewKoreanTerms_Refreshing(object sender, EventArgs e)
         {
-            this.LoadAllKoreanTermsCategoriesAsync();
+            this.LoadAllKoreanTermsAsync();
         }
 
         private async void ListViewKoreanTerms_ItemSelectedAsync(object sender, SelectedItemChangedEventArgs e)
@@ -41,9 +41,9 @@ namespace caldevik.Presentation
                 this.listViewKoreanTerms.ItemSelected -= ListViewKoreanTerms_ItemSelectedAsync;
                 if (e.SelectedItem != null)
                 {
-                    caldevik.BusinessLogic.TaekwondoTermsModel dtm = e.SelectedItem as caldevik.BusinessLogic.TaekwondoTermsModel;
+                    TaekwondoTermsModel term = e.SelectedItem as TaekwondoTermsModel;
                     
-                    await Navigation.PushModalAsync(new TaekwondoTermsDetailPage(dtm), true);
+                    await Navigation.PushModalAsync(new TaekwondoTermsDetailPage(term), true);
                     // Clearing the selection lets the same row be tapped again after returning.
                     this.listViewKoreanTerms.SelectedItem = null;
                 }
@@ -60,7 +60,7 @@ namespace caldevik.Presentation
             }
         }
 
-        private async void LoadAllKoreanTermsCategoriesAsync()
+        private async void LoadAllKoreanTermsAsync()
         {
             try
             {
@@ -69,23 +69,23 @@ namespace caldevik.Presentation
                 // Shows the refresh spinner for both the first load and pull-to-refresh; finally
                 // always turns it off.
                 this.listViewKoreanTerms.IsRefreshing = true;
-                TaekwondoTermsDataAccess dspda = new TaekwondoTermsDataAccess();
-                IRestResponse RespDays = await dspda.GetAllKoreanTermsAsync();
-                JObject days = JObject.Parse(RespDays.Content);
+                TaekwondoTermsDataAccess termsDA = new TaekwondoTermsDataAccess();
+                IRestResponse response = await termsDA.GetAllKoreanTermsAsync();
+                JObject json = JObject.Parse(response.Content);
                 // Expects a JSON object whose "data" children each become one term.
-                List<JToken> ldays = days.SelectToken("data").Children().ToList();
-                List<caldevik.BusinessLogic.TaekwondoTermsModel> ldataSched = new List<caldevik.BusinessLogic.TaekwondoTermsModel>();
-                foreach (JToken jsonData in ldays)
+                List<JToken> termTokenList = json.SelectToken("data").Children().ToList();
+                List<TaekwondoTermsModel> termsList = new List<TaekwondoTermsModel>();
+                foreach (JToken jsonData in termTokenList)
                 {
-                    TaekwondoTermsModel dssch = new TaekwondoTermsModel(jsonData);
+                    TaekwondoTermsModel term = new TaekwondoTermsModel(jsonData);
                     // Terms with a null or empty Description are hidden from the list.
-                    if (!String.IsNullOrEmpty(dssch.Description))
+                    if (!String.IsNullOrEmpty(term.Description))
                     {
-                        ldataSched.Add(dssch);
+                        termsList.Add(term);
                     }
                     
                 }
-                this.listViewKoreanTerms.ItemsSource = ldataSched;
+                this.listViewKoreanTerms.ItemsSource = termsList;
             }
             catch (Exception ex)
             {
