@@ -3,8 +3,6 @@ using System.Net;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using System.Security;
-
 namespace caldevik.Presentation
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
@@ -12,22 +10,21 @@ namespace caldevik.Presentation
     {
 
 
-        public DocumentDetailPage(string Title, string Pdf = "")
+        public DocumentDetailPage(string title, string pdf = "")
         {
             InitializeComponent();
             btnBack.Clicked += BtnBack_ClickedAsync;
-            lblScheduleTitle.Text = Title;
+            lblScheduleTitle.Text = title;
             webViewPdf.Navigating += WebViewPdf_Navigating;
             webViewPdf.Navigated += WebViewPdf_Navigated;
 
-            // we don't want to user loading anything yet
+            // we don't want the user loading anything yet
             listViewLoading.IsEnabled = false;
 
 
-            // The viewer renders the file at the appended address, so Pdf must be a publicly
-            // reachable URL; with the default empty Pdf the viewer opens with no document.
-            var googleDocs = "https://docs.google.com/gview?embedded=true&url=";
-            webViewPdf.Source = googleDocs + WebUtility.UrlEncode(Pdf);
+            // The viewer renders the file at the appended address, so pdf must be a publicly
+            // reachable URL; with the default empty pdf the viewer opens with no document.
+            webViewPdf.Source = "https://docs.google.com/gview?embedded=true&url=" + WebUtility.UrlEncode(pdf);
 
             // The ListView is never populated; its pull-to-refresh spinner serves only as the
             // loading indicator, shown until Navigated fires.

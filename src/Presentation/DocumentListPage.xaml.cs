@@ -18,11 +18,11 @@ namespace caldevik.Presentation
         {
             InitializeComponent();
             btnBack.Clicked += BtnBack_ClickedAsync;
-            listViewDocument.ItemSelected += ListViewSchedule_ItemSelectedAsync;
+            listViewDocument.ItemSelected += ListViewDocument_ItemSelectedAsync;
 
             // Pull To Refresh
             listViewDocument.IsPullToRefreshEnabled = true;
-            listViewDocument.Refreshing += ListViewSchedule_RefreshingAsync;
+            listViewDocument.Refreshing += ListViewDocument_RefreshingAsync;
 
             // Reuses the list the contact page already loaded, so no web request is made when that
             // page has entries.
@@ -49,7 +49,7 @@ namespace caldevik.Presentation
 
         }
 
-        private async void ListViewSchedule_RefreshingAsync(object sender, EventArgs e)
+        private async void ListViewDocument_RefreshingAsync(object sender, EventArgs e)
         {
             await LoadDocumentDetailsAsync();
         }
@@ -67,9 +67,9 @@ namespace caldevik.Presentation
 
                 JObject jsonResult = JObject.Parse(response.Content);
                 // Throws if the response has no "data" token; the catch below absorbs it.
-                var usedList = jsonResult.SelectToken("data").Children().ToList(); //parse array of "data" object
+                var contactTokenList = jsonResult.SelectToken("data").Children().ToList(); //parse array of "data" object
                 var contactList = new List<ContactUsModel>();
-                foreach (var item in usedList)
+                foreach (var item in contactTokenList)
                 {
                     var contact = new ContactUsModel(item);
                     if (!String.IsNullOrEmpty(contact.Pdf))
@@ -93,14 +93,14 @@ namespace caldevik.Presentation
             }
         }
 
-        private async void ListViewSchedule_ItemSelectedAsync(object sender, EventArgs e)
+        private async void ListViewDocument_ItemSelectedAsync(object sender, SelectedItemChangedEventArgs e)
         {
             try
             {
-                if (((SelectedItemChangedEventArgs)e).SelectedItem != null)
+                if (e.SelectedItem != null)
                 {
-                    var name = (((SelectedItemChangedEventArgs)e).SelectedItem as ContactUsModel).Name;
-                    var documentUrl = (((SelectedItemChangedEventArgs)e).SelectedItem as ContactUsModel).Pdf;
+                    var name = (e.SelectedItem as ContactUsModel).Name;
+                    var documentUrl = (e.SelectedItem as ContactUsModel).Pdf;
                     await Navigation.PushModalAsync(new DocumentDetailPage(name, documentUrl));
                     // Clearing the selection after the document page opens lets the same entry be
                     // chosen again, since ItemSelected fires only when the selection changes.
