@@ -76,7 +76,7 @@ namespace caldevik.Presentation
 				// An empty or non-JSON response throws here; the catch leaves the list empty
 				// instead of crashing.
 				JObject objresponse = JObject.Parse(objRestResponse.Content);
-				List<JToken> lstJson = ((JToken)objresponse.SelectToken("data")).Children().ToList();
+				List<JToken> lstJson = objresponse.SelectToken("data").Children().ToList();
 				List<AboutUsModel> lstAboutUsModel = new List<AboutUsModel>();
 				// Map Json collection to object collection
 				foreach (var jToken in lstJson)

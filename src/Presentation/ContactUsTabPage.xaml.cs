@@ -69,11 +69,11 @@ namespace caldevik.Presentation
                 listViewContactUs.ItemsSource = null;
                 listViewContactUs.IsRefreshing = true;
 
-                var x = await contactDA.GetAllContactUsDetailsAsync();
-                var json = JObject.Parse(x.Content);
+                var response = await contactDA.GetAllContactUsDetailsAsync();
+                var json = JObject.Parse(response.Content);
                 // Each child of the "data" token becomes one location; if "data" is absent, this
                 // throws and the empty list remains.
-                var contactDetailList = ((JToken)json).SelectToken("data").Children().ToList();
+                var contactDetailList = json.SelectToken("data").Children().ToList();
                 InstituteList = new List<ContactUsModel>();
                 foreach (var item in contactDetailList)
                 {
@@ -82,7 +82,7 @@ namespace caldevik.Presentation
                 }
                 // Sorted ascending by Distance, so the nearest location is listed first; OrderBy
                 // is stable, so equal distances keep the service's order.
-                InstituteList = InstituteList.OrderBy((contact) => (contact.Distance)).ToList();
+                InstituteList = InstituteList.OrderBy(contact => contact.Distance).ToList();
                 listViewContactUs.ItemsSource = InstituteList;
             }
             catch (Exception)
