@@ -1,5 +1,3 @@
-#pragma warning disable CS0612 // Type or member is obsolete
-
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -19,7 +17,7 @@ namespace caldevik.Presentation
     public partial class PictureBoardPage : ContentPage
     {
         private List<BusinessLogic.PictureBoardModel> PictureBoardList;
-        PictureBoardDataAccess pcbDA = new PictureBoardDataAccess();
+        PictureBoardDataAccess pictureBoardDA = new PictureBoardDataAccess();
 
         int rowCount;
         int colCount;
@@ -30,7 +28,7 @@ namespace caldevik.Presentation
         {
             InitializeComponent();
 
-            if (Device.RuntimePlatform == "Android")
+            if (Device.RuntimePlatform == Device.Android)
             {
                 btnUploadImage.Margin = new Thickness(-10, -10, -10, -10);
             }
@@ -55,7 +53,7 @@ namespace caldevik.Presentation
                 listViewLoading.IsRefreshing = true;
                 btnUploadImage.IsEnabled = false;
 
-                var response = await pcbDA.GetAllPictureBoardDetailsAsync();
+                var response = await pictureBoardDA.GetAllPictureBoardDetailsAsync();
                 var PictureBoardDataResult = JObject.Parse(response.Content);
                 var PictureBoardData = PictureBoardDataResult.SelectToken("data").Children().ToList();
 
@@ -79,8 +77,6 @@ namespace caldevik.Presentation
                 // laid-out grid 400 wide, each cell is 100.
                 imgWidth = (gridImages.Width > 0 ? gridImages.Width : Application.Current.MainPage.Width) / 4;
 
-                imageCount = 0;
-
                 // This lays the grid out row by row across four columns. The first four pictures
                 // go in row 0, and picture five starts row 1 at column 0.
                 while (imageCount < PictureBoardList.Count)
@@ -99,7 +95,7 @@ namespace caldevik.Presentation
                         rowCount++;
                     }
 
-                    var imageVote = new CachedImage
+                    var image = new CachedImage
                     {
                         WidthRequest = imgWidth,
                         HeightRequest = imgWidth,
@@ -112,7 +108,7 @@ namespace caldevik.Presentation
 
                     // The image goes in before the transparent button at the same cell. The button
                     // is added later, so it sits on top and receives the taps.
-                    gridImages.Children.Add(imageVote, colCount, rowCount);
+                    gridImages.Children.Add(image, colCount, rowCount);
 
                     string imageURL = "";
 
@@ -126,7 +122,7 @@ namespace caldevik.Presentation
                     {
                         imageURL = PictureBoardList[imageCount].FileUrl;
                     }
-                    imageVote.Source = new UriImageSource
+                    image.Source = new UriImageSource
                     {
                         CachingEnabled = true,
                         Uri = new Uri(imageURL)
@@ -193,7 +189,7 @@ namespace caldevik.Presentation
 
                 if (img != null)
                 {
-                    await pcbDA.SavePictureBoardDetailAsync(Path.GetFileName(img.Path), img.Path);
+                    await pictureBoardDA.SavePictureBoardDetailAsync(Path.GetFileName(img.Path), img.Path);
 
                     await DisplayAlert("Picture Uploaded", "It will be visible after admin approval.", "OK");
                     // The reload's finally block restores the loading indicator and the upload
