@@ -14,7 +14,7 @@ namespace caldevik
 		public App()
 		{
 			InitializeComponent();
-			if (Device.RuntimePlatform == "Android")
+			if (Device.RuntimePlatform == Device.Android)
 				{
 					Application.Current.Resources["TitleRowHeight"] = 65;
 				}

@@ -73,8 +73,8 @@ namespace caldevik.BusinessLogic
                 var arrayOfRecords = token.SelectToken("TimingsList");
                 foreach (JToken record in arrayOfRecords.Children())
                 {
-                    var connectionRequest = new ContactUsOpeningHoursDetail(record);
-                    this.OpeningHours.Add(connectionRequest);
+                    var openingHoursDetail = new ContactUsOpeningHoursDetail(record);
+                    this.OpeningHours.Add(openingHoursDetail);
                 }
             }
             catch (Exception ex)
