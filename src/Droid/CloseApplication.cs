@@ -4,7 +4,6 @@ using Android.OS;
 using Android.Views;
 using Xamarin.Forms;
 using Plugin.CurrentActivity;
-using caldevik.Droid;
 
 namespace caldevik.Droid
 {

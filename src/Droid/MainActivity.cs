@@ -14,8 +14,6 @@ using Firebase.Iid;
 using System.Linq;
 using System.Threading.Tasks;
 using Android.Util;
-using static Xamarin.Forms.Xaml.Extensions;
-using SA = caldevik.Droid.MyFirebaseMessagingService;
 using Firebase;
 using Firebase.Messaging;
 
@@ -80,8 +78,7 @@ namespace caldevik.Droid
                      // unset until it completes and may be read empty before then.
                      Task.Factory.StartNew(() =>
                      {
-                         var Settoken = FirebaseInstanceId.Instance.GetToken(Global.FirebaseId, "FCM");
-                         Global.DeviceToken = Settoken;
+                         Global.DeviceToken = FirebaseInstanceId.Instance.GetToken(Global.FirebaseId, "FCM");
                      });
 
                     return true;
@@ -137,10 +134,10 @@ namespace caldevik.Droid
                 var pendingIntent = PendingIntent.GetActivity(this, 0, intent, PendingIntentFlags.OneShot);
                 // First() throws if "title" or "message" is absent; the catch then drops the
                 // notification without showing it.
-                string title = (from kvp in message.Data where kvp.Key == "title" select kvp.Value).ToList().First();
+                string title = (from kvp in message.Data where kvp.Key == "title" select kvp.Value).First();
                 string messageBody = "";
 
-                string messageAll = (from kvp in message.Data where kvp.Key == "message" select kvp.Value).First().ToString();
+                string messageAll = (from kvp in message.Data where kvp.Key == "message" select kvp.Value).First();
                 Newtonsoft.Json.Linq.JObject data = Newtonsoft.Json.Linq.JObject.Parse(messageAll);
                 var notificationText = data.SelectToken("notificationText");
 
