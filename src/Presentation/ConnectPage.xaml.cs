@@ -41,7 +41,7 @@ namespace caldevik.Presentation
                 if (e.SelectedItem == null)
                     return;
 
-                selection = (e.SelectedItem) as MoreButtonModel;
+                selection = e.SelectedItem as MoreButtonModel;
             }
             catch (Exception)
             { }

@@ -130,27 +130,27 @@ namespace caldevik.Presentation
 
                 // The coordinates use a dot as decimal separator whatever the device's culture; any
                 // parse failure leaves the map area empty because of the catch below.
-                Position _position = new Position((double.Parse(SelectedContactUs.Latitude, CultureInfo.InvariantCulture)), double.Parse(SelectedContactUs.Longitude, CultureInfo.InvariantCulture));
+                Position position = new Position(double.Parse(SelectedContactUs.Latitude, CultureInfo.InvariantCulture), double.Parse(SelectedContactUs.Longitude, CultureInfo.InvariantCulture));
 
-                Map _map = new Map();
+                Map map = new Map();
                 // Disabled so the map does not take touch gestures from the surrounding
                 // ScrollView; it only shows the pin.
-                _map.IsEnabled = false;
-                _map.HeightRequest = 150;
+                map.IsEnabled = false;
+                map.HeightRequest = 150;
 
-                gridMap.Children.Add(_map);
+                gridMap.Children.Add(map);
 
                 // A 5 mile radius around the school gives the visible region; the pin sits at its
                 // centre.
-                var _mapSpan = MapSpan.FromCenterAndRadius(_position, Distance.FromMiles(5));
+                var mapSpan = MapSpan.FromCenterAndRadius(position, Distance.FromMiles(5));
 
-                _map.MoveToRegion(_mapSpan);
+                map.MoveToRegion(mapSpan);
 
-                Pin _pin = new Pin();
-                _pin.Position = _position;
-                _pin.Label = SelectedContactUs.Address;
+                Pin pin = new Pin();
+                pin.Position = position;
+                pin.Label = SelectedContactUs.Address;
 
-                _map.Pins.Add(_pin);
+                map.Pins.Add(pin);
             }
             catch (Exception ex)
             {

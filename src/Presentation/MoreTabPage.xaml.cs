@@ -91,7 +91,7 @@ namespace caldevik.Presentation
                 // SelectedItem reset in finally, cannot start a second navigation; finally always
                 // reattaches it.
                 listViewMoreButtons.ItemSelected -= ListViewMoreButtons_ItemSelectedAsync;
-                MoreButtonModel mbm = (e.SelectedItem as MoreButtonModel);
+                MoreButtonModel mbm = e.SelectedItem as MoreButtonModel;
                 // Server pages are checked before the title switch, so a server page titled like a
                 // fixed entry still opens its own DynamicPage.
                 if(mbm.IsDynamicPage)
