@@ -15,7 +15,7 @@ namespace caldevik.Presentation
             InitializeComponent();
 
             // Must be wired after InitializeComponent, which creates btnBack.
-            btnBack.Clicked += btnBack_ClickedAsync;
+            btnBack.Clicked += BtnBack_ClickedAsync;
 
             // With a null model nothing is loaded, so the title label keeps its XAML text
             // "Messages" and the body stays empty.
@@ -33,7 +33,7 @@ namespace caldevik.Presentation
             lblMessageText.Text = SelectedMessage.MessageText;
         }
 
-        private async void btnBack_ClickedAsync(object sender, EventArgs e)
+        private async void BtnBack_ClickedAsync(object sender, EventArgs e)
         {
             ((Button)sender).IsEnabled = false;
 
