@@ -156,10 +156,9 @@ namespace caldevik.Droid
 
 
                 var notificationManager = NotificationManager.FromContext(this);
-                // The id is a sum of date parts, so different times can share an id. For example,
-                // 3 Jan 10:05 gives 3+3+10+5 = 21, the same as 5 Jan 8:05 gives 5+5+8+3 = 21, and
-                // the later notification replaces the earlier.
-                notificationManager.Notify(notificationDate.Month + notificationDate.Day + notificationDate.Hour + notificationDate.Minute, notificationBuilder.Build());
+                // The id is built from the date's parts as MMddHHmm, so 9 Jan 10:00 gives 1091000.
+                // Only a message for the same date and time replaces an earlier notification.
+                notificationManager.Notify(notificationDate.Month * 1000000 + notificationDate.Day * 10000 + notificationDate.Hour * 100 + notificationDate.Minute, notificationBuilder.Build());
             }
             catch (Exception ex)
             {

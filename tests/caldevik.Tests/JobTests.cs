@@ -273,7 +273,7 @@ namespace caldevik.Tests
             using var session = new PhoneSession();
             Assert.Equal(Firebase.Iid.FirebaseInstanceId.Instance.Token, Global.DeviceToken);
             var push = session.Send("push {\"title\":\"Belt test\",\"message\":\"{\\\"notificationText\\\":\\\"Saturday 10am\\\",\\\"notificationDate\\\":\\\"2027-01-09T10:00:00\\\"}\"}");
-            Assert.Contains("notification 20: Belt test - Saturday 10am", push);
+            Assert.Contains("notification 1091000: Belt test - Saturday 10am", push);
         }
 
         [Fact]

@@ -238,12 +238,12 @@ namespace caldevik.Tests
         }
 
         [Fact]
-        public void PushNotification_IdIsTheSumOfTheDatesParts_AndAMessageWithoutATitleIsDropped()
+        public void PushNotification_IdIsBuiltFromTheDatesParts_AndAMessageWithoutATitleIsDropped()
         {
             using var session = new PhoneSession();
-            Assert.Contains("notification 23: Belt test - Bring your belt",
+            Assert.Contains("notification 3050807: Belt test - Bring your belt",
                 session.Send("push {\"title\":\"Belt test\",\"message\":\"{\\\"notificationText\\\":\\\"Bring your belt\\\",\\\"notificationDate\\\":\\\"2027-03-05T08:07:00\\\"}\"}"));
-            Assert.Contains("notification 2: Class moved - See the schedule",
+            Assert.Contains("notification 1010000: Class moved - See the schedule",
                 session.Send("push {\"title\":\"Class moved\",\"message\":\"{\\\"notificationText\\\":\\\"See the schedule\\\",\\\"notificationDate\\\":\\\"soon\\\"}\"}"));
             Assert.DoesNotContain("notification",
                 session.Send("push {\"message\":\"{\\\"notificationText\\\":\\\"No title\\\",\\\"notificationDate\\\":\\\"2027-03-05T08:07:00\\\"}\"}"));
