@@ -20,14 +20,14 @@ namespace caldevik.Presentation {
 	public partial class WelcomeScreen : ContentPage {
 		bool IsBackPressed;
 		int SelectedIndex;
-		System.Timers.Timer myTimer;
+		System.Timers.Timer carouselTimer;
 		DynamicPageDataAccess dynamicPageDA = new DynamicPageDataAccess();
 		WelcomeDataAccess welcomeDA = new WelcomeDataAccess();
 		List<WelcomeScreenTabModel> WelcomeTabs = new List<WelcomeScreenTabModel>();
 
 		/// <summary>
-		/// Constructor order matters: GetWelcomeMessages creates and starts myTimer, and
-		/// OnAppearing calls myTimer.Start, so that call must stay ahead of any appearance.
+		/// Constructor order matters: GetWelcomeMessages creates and starts carouselTimer, and
+		/// OnAppearing calls carouselTimer.Start, so that call must stay ahead of any appearance.
 		/// </summary>
 		public WelcomeScreen () {
 			InitializeComponent ();
@@ -46,7 +46,7 @@ namespace caldevik.Presentation {
 			} else if (Device.RuntimePlatform == Device.iOS) {
 				btnStart.Margin = new Thickness(0,-10,0,0);
 			}
-			this.carouselViewWelcome.PositionChanged += CarouselViewWelcome_PositionSelected;
+			this.carouselViewWelcome.PositionChanged += CarouselViewWelcome_PositionChanged;
 			this.btnIndicator1.BackgroundColor = Color.Red;
 			GetWelcomeMessages();
 			LoadDynamicButtons();
@@ -63,7 +63,7 @@ namespace caldevik.Presentation {
 		{
 			// Restarts the carousel rotation each time the page is shown again after a modal
 			// closes.
-			myTimer.Start();
+			carouselTimer.Start();
 			Global.IsOnWelcome = true;
 		}
 
@@ -157,7 +157,7 @@ namespace caldevik.Presentation {
 		/// Runs on a timer thread every 3000 ms, so the position change is marshalled to the UI
 		/// thread. It cycles 0 → 1 → 2 → 0, which assumes exactly three carousel items.
 		/// </summary>
-		void MyTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
+		void CarouselTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
 		{
 			try
 			{
@@ -189,7 +189,7 @@ namespace caldevik.Presentation {
 		/// Clears all three indicators, then highlights the one matching the new position. A
 		/// position outside 0–2 leaves none highlighted.
 		/// </summary>
-		void CarouselViewWelcome_PositionSelected(object sender, PositionChangedEventArgs e)
+		void CarouselViewWelcome_PositionChanged(object sender, PositionChangedEventArgs e)
 		{
 			try
 			{
@@ -335,20 +335,20 @@ namespace caldevik.Presentation {
 				if (!string.IsNullOrEmpty(Global.WelcomeMessage))
 				{
 					var json = JObject.Parse(Global.WelcomeMessage);
-					var MessageList = json.SelectToken("data").Children().ToList();
+					var messageList = json.SelectToken("data").Children().ToList();
 
-					if (MessageList.Count > 0)
+					if (messageList.Count > 0)
 					{
-						WelcomeTabs[0].LabelText = MessageList[0].Value<string>("WelcomeText");
+						WelcomeTabs[0].LabelText = messageList[0].Value<string>("WelcomeText");
 					}
 
-					if (MessageList.Count > 1)
+					if (messageList.Count > 1)
 					{
-						WelcomeTabs[1].LabelText = MessageList[1].Value<string>("WelcomeText");
+						WelcomeTabs[1].LabelText = messageList[1].Value<string>("WelcomeText");
 					}
-					if (MessageList.Count > 2)
+					if (messageList.Count > 2)
 					{
-						WelcomeTabs[2].LabelText = MessageList[2].Value<string>("WelcomeText");
+						WelcomeTabs[2].LabelText = messageList[2].Value<string>("WelcomeText");
 					}
 				}
 
@@ -366,13 +366,13 @@ namespace caldevik.Presentation {
 				this.carouselViewWelcome.ItemsSource = null;
 				this.carouselViewWelcome.ItemsSource = WelcomeTabs;
 
-				// 3000 ms is the slide interval used by MyTimer_Elapsed.
-				myTimer = new System.Timers.Timer()
+				// 3000 ms is the slide interval used by CarouselTimer_Elapsed.
+				carouselTimer = new System.Timers.Timer()
 				{
 					Interval = 3000
 				};
-				myTimer.Elapsed += MyTimer_Elapsed;
-				myTimer.Start();
+				carouselTimer.Elapsed += CarouselTimer_Elapsed;
+				carouselTimer.Start();
 			}
 		}
 
