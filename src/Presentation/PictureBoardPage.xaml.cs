@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using caldevik.BusinessLogic;
 using caldevik.DataAccess;
 using FFImageLoading.Forms;
 using Newtonsoft.Json.Linq;
@@ -16,7 +17,7 @@ namespace caldevik.Presentation
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PictureBoardPage : ContentPage
     {
-        private List<BusinessLogic.PictureBoardModel> PictureBoardList;
+        private List<PictureBoardModel> PictureBoardList;
         PictureBoardDataAccess pictureBoardDA = new PictureBoardDataAccess();
 
         int rowCount;
@@ -54,15 +55,14 @@ namespace caldevik.Presentation
                 btnUploadImage.IsEnabled = false;
 
                 var response = await pictureBoardDA.GetAllPictureBoardDetailsAsync();
-                var PictureBoardDataResult = JObject.Parse(response.Content);
-                var PictureBoardData = PictureBoardDataResult.SelectToken("data").Children().ToList();
+                var json = JObject.Parse(response.Content);
+                var pictureBoardTokenList = json.SelectToken("data").Children().ToList();
 
-                PictureBoardList = new List<BusinessLogic.PictureBoardModel>();
+                PictureBoardList = new List<PictureBoardModel>();
 
-                foreach (var item in PictureBoardData)
+                foreach (var item in pictureBoardTokenList)
                 {
-                    var PictureBoardDetail = new BusinessLogic.PictureBoardModel(item);
-                    PictureBoardList.Add(PictureBoardDetail);
+                    PictureBoardList.Add(new PictureBoardModel(item));
                 }
 
                 // Sorting newest first determines the fill order, so the newest picture lands at
@@ -138,9 +138,9 @@ namespace caldevik.Presentation
                     };
 
                     // The URL travels in CommandParameter because every button shares the one
-                    // Btn_ClickedAsync handler.
+                    // BtnOpenPicture_ClickedAsync handler.
                     btnOpenPicture.CommandParameter = PictureBoardList[imageCount].FileUrl;
-                    btnOpenPicture.Clicked += Btn_ClickedAsync;
+                    btnOpenPicture.Clicked += BtnOpenPicture_ClickedAsync;
 
                     gridImages.Children.Add(btnOpenPicture, colCount, rowCount);
 
@@ -160,7 +160,7 @@ namespace caldevik.Presentation
             }
         }
 
-        private async void Btn_ClickedAsync(object sender, EventArgs e)
+        private async void BtnOpenPicture_ClickedAsync(object sender, EventArgs e)
         {
             // Disabling the page stops a second tap from pushing another detail page while the
             // push is awaiting.
