@@ -6,6 +6,7 @@ using Plugin.DeviceOrientation;
 
 using Plugin.Connectivity;
 using caldevik.DataAccess;
+using caldevik.Presentation;
 
 namespace caldevik
     {
@@ -37,7 +38,7 @@ namespace caldevik
 			// by then.
 			GetWelcomeText();
 			
-			MainPage = new NavigationPage(new Presentation.WelcomeScreen());
+			MainPage = new NavigationPage(new WelcomeScreen());
 				
 		
 		}

@@ -14,7 +14,7 @@ namespace caldevik.BusinessLogic
                 // Preview flattens line breaks to spaces and throws if MessageText is null. Text
                 // of 82 or more characters becomes the first 80 plus "...", so 81 characters pass
                 // through whole.
-                var textPreview = MessageText.Replace(System.Environment.NewLine, " ");
+                var textPreview = MessageText.Replace(Environment.NewLine, " ");
                 if (textPreview.Length > 81)
                 {
                     return textPreview.Substring(0, 80) +"...";

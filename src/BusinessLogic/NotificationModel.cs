@@ -13,7 +13,7 @@ namespace caldevik.BusinessLogic
             {
                 // Same rule as the message preview: null text throws, 82+ characters cut to 80
                 // plus "...", 81 kept whole.
-                var textPreview = NotificationText.Replace(System.Environment.NewLine, " ");
+                var textPreview = NotificationText.Replace(Environment.NewLine, " ");
                 if (textPreview.Length > 81)
                 {
                     return textPreview.Substring(0, 80) +"...";

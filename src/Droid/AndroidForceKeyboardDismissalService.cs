@@ -1,5 +1,6 @@
 using Android.Content;
 using Android.Views.InputMethods;
+using Plugin.CurrentActivity;
 
 namespace caldevik.Droid
 {
@@ -8,9 +9,9 @@ namespace caldevik.Droid
         public void DismissKeyboard()
         {
             //Get Input Method Manager
-            var manager = InputMethodManager.FromContext(Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity.ApplicationContext);
+            var manager = InputMethodManager.FromContext(CrossCurrentActivity.Current.Activity.ApplicationContext);
             //Hide Soft Keyboard
-            manager.HideSoftInputFromWindow(Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity.Window.DecorView.WindowToken, HideSoftInputFlags.NotAlways);
+            manager.HideSoftInputFromWindow(CrossCurrentActivity.Current.Activity.Window.DecorView.WindowToken, HideSoftInputFlags.NotAlways);
         }
     }
 }

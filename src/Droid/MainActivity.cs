@@ -16,6 +16,7 @@ using System.Threading.Tasks;
 using Android.Util;
 using Firebase;
 using Firebase.Messaging;
+using Newtonsoft.Json.Linq;
 
 namespace caldevik.Droid
 {
@@ -138,7 +139,7 @@ namespace caldevik.Droid
                 string messageBody = "";
 
                 string messageAll = (from kvp in message.Data where kvp.Key == "message" select kvp.Value).First();
-                Newtonsoft.Json.Linq.JObject data = Newtonsoft.Json.Linq.JObject.Parse(messageAll);
+                JObject data = JObject.Parse(messageAll);
                 var notificationText = data.SelectToken("notificationText");
 
                 messageBody = notificationText.ToString();

@@ -6,6 +6,7 @@ using caldevik.BusinessLogic;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 using System.Linq;
+using System.Threading.Tasks;
 
 namespace caldevik.Presentation
 {
@@ -60,7 +61,7 @@ namespace caldevik.Presentation
         /// Loads all contact us details async.
         /// </summary>
         /// <returns>The all contact us details async.</returns>
-        public async System.Threading.Tasks.Task LoadAllContactUsDetailsAsync()
+        public async Task LoadAllContactUsDetailsAsync()
         {
             try
             {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using caldevik.BusinessLogic;
 using caldevik.DataAccess;
 using Newtonsoft.Json.Linq;
@@ -33,7 +34,7 @@ namespace caldevik.Presentation
 
 		#region LoadDocumentsAsync
 
-		private async System.Threading.Tasks.Task LoadDocumentsAsync()
+		private async Task LoadDocumentsAsync()
 		{
 			try
 			{
