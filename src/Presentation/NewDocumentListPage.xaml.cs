@@ -46,25 +46,22 @@ namespace caldevik.Presentation
 				listViewDocuments.IsRefreshing = true;
 
 				//get documents from DB
-				var da = new DocumentDataAccess();
-				var restResponse = await da.GetAllDocumentsAsync();
+				var documentDA = new DocumentDataAccess();
+				var restResponse = await documentDA.GetAllDocumentsAsync();
 
 				//use Json.net to get collection
-				var daJson = JObject.Parse(restResponse.Content);
+				var json = JObject.Parse(restResponse.Content);
 				// The response must hold a top-level "data" array; without it SelectToken returns
 				// null, Children throws, and the list stays empty.
-				List<JToken> results = daJson.SelectToken("data").Children().ToList();
+				List<JToken> documentTokenList = json.SelectToken("data").Children().ToList();
 
 				//create empty collection to store documents
 				var documents = new List<DocumentModel>();
 
 				//add all documents to empty array
-				foreach (JToken token in results)
+				foreach (JToken token in documentTokenList)
 				{
-					//create new document obj
-					var doc = new DocumentModel(token);
-
-					documents.Add(doc);
+					documents.Add(new DocumentModel(token));
 				}
 
 				//sort by id and set the item source of the ListView
