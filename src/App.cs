@@ -67,8 +67,7 @@ namespace caldevik
 			// When offline, Global.WelcomeMessage is left unchanged.
 			if (CrossConnectivity.Current.IsConnected)
 			{
-				WelcomeDataAccess wda = new WelcomeDataAccess();
-				Global.WelcomeMessage = wda.GetAllWelcomeTexts();
+				Global.WelcomeMessage = new WelcomeDataAccess().GetAllWelcomeTexts();
 			}
 			
 		}

@@ -25,12 +25,10 @@ namespace caldevik.Presentation
                 lblAboutUsTitle.Text = SelectedAboutUs.Title;
 
                 // Description is rendered as HTML markup, not plain text.
-                HtmlWebViewSource myhtmlViewSource = new HtmlWebViewSource
+                webViewAboutUs.Source = new HtmlWebViewSource
                 {
                     Html = SelectedAboutUs.Description
                 };
-
-                webViewAboutUs.Source = myhtmlViewSource;
 
             }
         }

@@ -81,8 +81,7 @@ namespace caldevik.Presentation
 				// Map Json collection to object collection
 				foreach (var jToken in lstJson)
 				{
-					AboutUsModel objAboutUsModel = new AboutUsModel(jToken);
-					lstAboutUsModel.Add(objAboutUsModel);
+					lstAboutUsModel.Add(new AboutUsModel(jToken));
 				}
 				this.listViewAboutUs.ItemsSource = lstAboutUsModel;
 			}

@@ -78,8 +78,7 @@ namespace caldevik.Presentation
                 InstituteList = new List<ContactUsModel>();
                 foreach (var item in contactDetailList)
                 {
-                    ContactUsModel contact = new ContactUsModel(item);
-                    InstituteList.Add(contact);
+                    InstituteList.Add(new ContactUsModel(item));
                 }
                 // Sorted ascending by Distance, so the nearest location is listed first; OrderBy
                 // is stable, so equal distances keep the service's order.

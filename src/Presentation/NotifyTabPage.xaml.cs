@@ -92,9 +92,7 @@ namespace caldevik.Presentation
 
                 foreach (JToken item in notificationsTokenList)
                 {
-                    NotificationModel newNotificationModel = new NotificationModel(item);
-
-                    NotificationList.Add(newNotificationModel);
+                    NotificationList.Add(new NotificationModel(item));
                 }
 
                 // Newest first. Sorting builds a fresh list, so ItemsSource must be set after this
@@ -178,9 +176,7 @@ namespace caldevik.Presentation
 
                 foreach (JToken item in messagesTokenList)
                 {
-                    MessageModel newMessageModel = new MessageModel(item);
-
-                    MessageList.Add(newMessageModel);
+                    MessageList.Add(new MessageModel(item));
                 }
 
                 MessageList = MessageList.OrderByDescending(mm => mm.MessageDate).ToList();
