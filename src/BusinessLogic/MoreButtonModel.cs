@@ -13,12 +13,12 @@ namespace caldevik.BusinessLogic
         public int DynamicPageId { get; set; }
 
         /// <summary>
-        /// Buttons default to static pages; DynamicPageId is meaningful only when IsDynamic is
+        /// Buttons default to static pages; DynamicPageId is meaningful only when isDynamic is
         /// true.
         /// </summary>
-        public MoreButtonModel(bool IsDynamic = false)
+        public MoreButtonModel(bool isDynamic = false)
         {
-            this._isDynamicPage = IsDynamic;
+            this._isDynamicPage = isDynamic;
         }
 
     }

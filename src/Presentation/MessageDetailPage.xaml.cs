@@ -10,7 +10,7 @@ namespace caldevik.Presentation
     {
         private MessageModel SelectedMessage { get; set; }
 
-        public MessageDetailPage(MessageModel mModel)
+        public MessageDetailPage(MessageModel model)
         {
             InitializeComponent();
 
@@ -19,9 +19,9 @@ namespace caldevik.Presentation
 
             // With a null model nothing is loaded, so the title label keeps its XAML text
             // "Messages" and the body stays empty.
-            if (mModel != null)
+            if (model != null)
             {
-                SelectedMessage = mModel;
+                SelectedMessage = model;
 
                 LoadSelectedMessageDetails();
             }

@@ -14,12 +14,12 @@ namespace caldevik.Presentation
         /// Shows a modal list of attendees; the count label says "Went" for past events and "Going"
         /// otherwise. attendesList must not be null, since its Count is read here.
         /// </summary>
-        public PeopleGoingPage(List<EventAttendesModel> attendesList, bool IsPastEvent)
+        public PeopleGoingPage(List<EventAttendesModel> attendesList, bool isPastEvent)
         {
             InitializeComponent();
             btnBack.Clicked += BtnBack_ClickedAsync;
             EventAttendesList = attendesList;
-            if(IsPastEvent)
+            if(isPastEvent)
             {
                 lblPeopleGoing.Text = EventAttendesList.Count + " Went";
             }
