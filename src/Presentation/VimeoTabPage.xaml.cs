@@ -17,9 +17,9 @@ namespace caldevik.Presentation
             listViewDownloading.IsVisible = true;
             listViewDownloading.IsRefreshing = true;
 
-            myWebView.Source = Global.VimeoChannelURL;
-            myWebView.Navigating += MyWebView_Navigating;
-            myWebView.Navigated += MyWebView_Navigated;
+            webViewVimeo.Source = Global.VimeoChannelURL;
+            webViewVimeo.Navigating += WebViewVimeo_Navigating;
+            webViewVimeo.Navigated += WebViewVimeo_Navigated;
             btnBack.Clicked += BtnBack_ClickedAsync;
         }
 
@@ -27,13 +27,13 @@ namespace caldevik.Presentation
         {
             // Case-insensitive check; reloads the channel only when the current source no longer
             // contains the channel id.
-            if (((UrlWebViewSource)myWebView.Source).Url.ToLower().Contains(Global.VimeoChannelId.ToLower()) == false)
+            if (((UrlWebViewSource)webViewVimeo.Source).Url.ToLower().Contains(Global.VimeoChannelId.ToLower()) == false)
             {
-                myWebView.Source = Global.VimeoChannelURL;
+                webViewVimeo.Source = Global.VimeoChannelURL;
             }
         }
 
-        void MyWebView_Navigating(object sender, WebNavigatingEventArgs e)
+        void WebViewVimeo_Navigating(object sender, WebNavigatingEventArgs e)
         {
             try
             {
@@ -48,7 +48,7 @@ namespace caldevik.Presentation
             }
         }
 
-        void MyWebView_Navigated(object sender, WebNavigatedEventArgs e)
+        void WebViewVimeo_Navigated(object sender, WebNavigatedEventArgs e)
         {
             try
             {

@@ -201,7 +201,7 @@ namespace caldevik.Tests
         {
             using var session = new PhoneSession();
             Assert.Contains("web: https://vimeo.com/channels/example", session.Send("tap Vimeo"));
-            session.Phone.Ui(() => session.Phone.TopPage.FindByName<WebView>("myWebView").Source = "https://vimeo.com/123456");
+            session.Phone.Ui(() => session.Phone.TopPage.FindByName<WebView>("webViewVimeo").Source = "https://vimeo.com/123456");
             Assert.Contains("web: https://vimeo.com/channels/example", session.Send("tap Home"));
         }
 
