@@ -19,7 +19,7 @@ namespace caldevik.Droid
         }
 
         /// <summary>
-		/// Check Notfication
+		/// Check Notification
 		/// </summary>
 		public void checkNotificationStatus()
         {
