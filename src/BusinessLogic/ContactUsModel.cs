@@ -67,7 +67,6 @@ namespace caldevik.BusinessLogic
                 // Global.
                 Distance = new Coordinates(Double.Parse(Latitude, CultureInfo.InvariantCulture), Double.Parse(Longitude, CultureInfo.InvariantCulture)).DistanceTo(new Coordinates(Global.Gl_DeviceLatitude,Global.Gl_DeviceLongitude), UnitOfLength.Miles);
 
-                OpeningHours = new List<ContactUsOpeningHoursDetail>();
                 // Opening hours are read only from TimingsList. If that key is absent, SelectToken
                 // returns null and the loop throws.
                 var arrayOfRecords = token.SelectToken("TimingsList");
